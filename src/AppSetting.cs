@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Quarelio.Common.Utilities;
 using System;
 using Quarelio.Unity.Purchasing;
 
@@ -570,7 +569,7 @@ namespace Quarelio.Unity
             public int portSocket = 4530;
 
             public string urlLog = "127.0.0.1";
-            public int logPrototol = (int)(Network.Protocols.SysLogRFC5424);
+            public int logPrototol = (int)(Network.Protocols.Rsyslog);
             public int portLog = 25514;
 
             /// <summary>

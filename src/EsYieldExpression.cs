@@ -70,7 +70,7 @@ namespace Quarelio.Unity
 
         public override bool IsDone()
         {
-            return Time.realtimeSinceStartup - _startTime <= _seconds;
+            return Time.realtimeSinceStartup - _startTime >= _seconds;
         }
     }
 
@@ -83,12 +83,12 @@ namespace Quarelio.Unity
         {
             _seconds = seconds;
             // The start time is taken when the object is created, not when it is yielded.
-            _startTime = DateTime.Now.Second;
+            _startTime = Time.realtimeSinceStartup;
         }
 
         public override bool IsDone()
         {
-            float t = DateTime.Now.Second;
+            float t = Time.realtimeSinceStartup;
             if (t - _startTime > _seconds) return true;
             return false;
         }

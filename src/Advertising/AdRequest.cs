@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 using UnityEngine;
 using Quarelio.Unity.Core;
-using Quarelio.Unity.Core.Utils;
+using Quarelio.Threading.Tasks;
 
 namespace Quarelio.Unity.Advertising
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 using Quarelio.Tween;
+using Quarelio.Linq;
 
 namespace Quarelio.Unity.Effects
 {

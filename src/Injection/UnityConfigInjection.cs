@@ -1,6 +1,5 @@
 using Quarelio.Unity.Core;
 using Quarelio.Common.Injection;
-using Quarelio.Unity.ThirdParty;
 
 namespace Quarelio.Unity.Injection
 {

@@ -5,6 +5,7 @@ using Quarelio.Unity.Utils;
 
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Quarelio.Unity.Core;
 
 namespace Quarelio.Unity.MVC
 {

@@ -1,5 +1,6 @@
 using System;
 using Quarelio.Threading.Tasks;
+using Quarelio.Reflection;
 namespace Quarelio.Unity.MVC
 {
 		public abstract class View<C, M> : BaseView where C : Controller<C, M>, new() where M : IDataModel, new()

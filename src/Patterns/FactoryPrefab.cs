@@ -3,6 +3,8 @@ using System.Reflection;
 using Quarelio.Common;
 using Quarelio.Unity;
 using UnityEngine;
+using Quarelio.Unity.Core;
+using Quarelio.Linq;
 
 namespace Quarelio.Unity.Patterns {
 	/// <summary>

@@ -8,6 +8,7 @@ using Quarelio;
 using Quarelio.Unity;
 using Quarelio.Reflection;
 using Quarelio.Json;
+using Quarelio.Unity.Core;
 
 namespace Quarelio.Unity.SQLite
 {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Quarelio.Threading.Tasks;
 
 namespace Quarelio.Unity.Utils
 {

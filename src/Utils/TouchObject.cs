@@ -1,7 +1,6 @@
 using System;
 using Quarelio.Unity;
 using UnityEngine;
-using Quarelio.UniRx.Triggers;
 
 namespace Quarelio.Unity.Utils {
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using Quarelio.Unity.Core;
 
 namespace Quarelio.Unity.Utils
 {

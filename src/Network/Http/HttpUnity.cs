@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
+using Quarelio.Unity.Core;
 
 namespace Quarelio.Unity.Network.Http
 {

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
 using Object = UnityEngine.Object;
+using Quarelio.Unity.Core;
 
 namespace Quarelio.Unity.Network.Http
 {

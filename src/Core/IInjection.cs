@@ -1,0 +1,9 @@
+namespace Quarelio.Common.Injection
+{
+    /// <summary>
+    /// Marks a service that is plugged into the library from outside.
+    /// </summary>
+    public interface IInjection
+    {
+    }
+}

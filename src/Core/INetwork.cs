@@ -1,0 +1,9 @@
+namespace Quarelio.Unity.Network
+{
+    /// <summary>
+    /// Marks a network transport.
+    /// </summary>
+    public interface INetwork
+    {
+    }
+}

@@ -1,0 +1,178 @@
+// Stand-in for Unity's UnityEngine.Component and Behaviour (the engine is not rebuilt here): owner object, lookups, enabled.
+using System;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        [ThreadStatic] private static GameObject _constructingFor;
+        private GameObject _gameObject;
+        // Lifecycle state kept by the stand-in's loop.
+        internal bool awoken;
+        internal bool started;
+        internal bool onEnabled;
+
+        public Component()
+        {
+            // AddComponent sets the owner before the constructor runs, so field initialisers can see it.
+            _gameObject = _constructingFor;
+        }
+
+        internal static Component Create(Type type, GameObject owner)
+        {
+            GameObject previous = _constructingFor;
+            _constructingFor = owner;
+            try
+            {
+                return (Component)Activator.CreateInstance(type, true);
+            }
+            finally
+            {
+                _constructingFor = previous;
+            }
+        }
+
+        internal void Attach(GameObject owner)
+        {
+            _gameObject = owner;
+        }
+
+        public GameObject gameObject
+        {
+            get { return _gameObject; }
+        }
+
+        public Transform transform
+        {
+            get { return _gameObject == null ? null : _gameObject.transform; }
+        }
+
+        public override string name
+        {
+            get { return _gameObject == null ? base.name : _gameObject.name; }
+            set
+            {
+                if (_gameObject == null) base.name = value;
+                else _gameObject.name = value;
+            }
+        }
+
+        public string tag
+        {
+            get { return _gameObject.tag; }
+            set { _gameObject.tag = value; }
+        }
+
+        public bool CompareTag(string tag)
+        {
+            return _gameObject.CompareTag(tag);
+        }
+
+        public Component GetComponent(Type type)
+        {
+            return _gameObject.GetComponent(type);
+        }
+
+        public T GetComponent<T>()
+        {
+            return _gameObject.GetComponent<T>();
+        }
+
+        public Component[] GetComponents(Type type)
+        {
+            return _gameObject.GetComponents(type);
+        }
+
+        public T[] GetComponents<T>()
+        {
+            return _gameObject.GetComponents<T>();
+        }
+
+        public Component GetComponentInChildren(Type type, bool includeInactive = false)
+        {
+            return _gameObject.GetComponentInChildren(type, includeInactive);
+        }
+
+        public T GetComponentInChildren<T>(bool includeInactive = false)
+        {
+            return _gameObject.GetComponentInChildren<T>(includeInactive);
+        }
+
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+        {
+            return _gameObject.GetComponentsInChildren(type, includeInactive);
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            return _gameObject.GetComponentsInChildren<T>(includeInactive);
+        }
+
+        public Component GetComponentInParent(Type type)
+        {
+            return _gameObject.GetComponentInParent(type);
+        }
+
+        public T GetComponentInParent<T>()
+        {
+            return _gameObject.GetComponentInParent<T>();
+        }
+
+        public void SendMessage(string methodName)
+        {
+            _gameObject.SendMessage(methodName);
+        }
+
+        public void SendMessage(string methodName, object value)
+        {
+            _gameObject.SendMessage(methodName, value);
+        }
+
+        public void SendMessage(string methodName, SendMessageOptions options)
+        {
+            _gameObject.SendMessage(methodName, options);
+        }
+
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            _gameObject.SendMessage(methodName, value, options);
+        }
+
+        /// <summary>Destroying a component runs its OnDisable/OnDestroy and takes it off its object.</summary>
+        internal override void DestroyNow()
+        {
+            if (destroyed) return;
+            if (this is Transform)
+            {
+                Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
+                return;
+            }
+            Lifecycle.DestroyCallbacks(this);
+            destroyed = true;
+            if (_gameObject != null) _gameObject.components.Remove(this);
+        }
+    }
+
+    public class Behaviour : Component
+    {
+        private bool _enabled = true;
+
+        public bool enabled
+        {
+            get { return _enabled; }
+            set
+            {
+                if (_enabled == value) return;
+                _enabled = value;
+                if (gameObject == null || !gameObject.activeInHierarchy || destroyed) return;
+                if (value) Lifecycle.Enable(this);
+                else Lifecycle.Disable(this);
+            }
+        }
+
+        public bool isActiveAndEnabled
+        {
+            get { return _enabled && !destroyed && gameObject != null && gameObject.activeInHierarchy; }
+        }
+    }
+}
