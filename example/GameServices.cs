@@ -8,8 +8,11 @@ namespace Game
     /// </summary>
     public class GameServices : IQuarelioServiceInjection
     {
+        public static bool IsServiceInit { get; private set; }
+
         public void OnServiceInit()
         {
+            IsServiceInit = true;
             Console.WriteLine("Game: services ready (OnServiceInit)");
         }
     }

@@ -243,7 +243,7 @@ namespace Quarelio.Unity.Advertising
             callbackAdsReceivedReward?.Invoke(amount);
 
             if (AppSetting.EnableTrackEvent)
-                ModuleHandler.Analytic.TrackEventAds(AdsAction.Dismiss, FormatType, Advertising.GetNetworkName(AdUnitId), AdUnitId, this, amount);
+                ModuleHandler.Analytic.TrackEventAds(AdsAction.RewardReceived, FormatType, Advertising.GetNetworkName(AdUnitId), AdUnitId, this, amount);
         }
 
         private async void CheckTimeBetweenAds()

@@ -174,6 +174,7 @@ namespace Quarelio.Unity.CacheImage
                 else
                     buffer = texture.EncodeToPNG();
 
+                Directory.CreateDirectory(Path.GetDirectoryName(GetLocalUrl(url)));
                 Utilities.WriteByteToFileAync(GetLocalUrl(url), buffer, (status) => { if (callback != null) callback(); }, false);
             }
         }

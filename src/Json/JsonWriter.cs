@@ -45,8 +45,9 @@ namespace Quarelio.Json
         /// </summary>
         public static string JsonUnicodeToUTF8(string json)
         {
-            return Regex.Replace(json, @"\\u([0-9a-fA-F]{4})",
-                m => ((char)int.Parse(m.Groups[1].Value, NumberStyles.HexNumber)).ToString());
+            // An escaped backslash is matched too and kept, so "\\u0041" (a backslash, then "u0041") stays.
+            return Regex.Replace(json, @"\\\\|\\u([0-9a-fA-F]{4})",
+                m => m.Groups[1].Success ? ((char)int.Parse(m.Groups[1].Value, NumberStyles.HexNumber)).ToString() : m.Value);
         }
 
         static void Write(StringBuilder sb, object value, bool pretty, int depth)

@@ -22,11 +22,25 @@ namespace Quarelio.Unity.Native
 
         protected T Call<T>(string method, params object[] param)
         {
-            return default(T);
+            using (AndroidJavaObject instance = GetInstance())
+                return instance.Call<T>(method, param);
         }
 
         protected void Call(string method, params object[] param)
         {
+            using (AndroidJavaObject instance = GetInstance())
+                instance.Call(method, param);
+        }
+
+        /// <summary>
+        /// ClassAndroidAPI's static getInstance, handed the current activity of the Unity player.
+        /// </summary>
+        private AndroidJavaObject GetInstance()
+        {
+            using (AndroidJavaClass player = new AndroidJavaClass(ClassUnityPlayer))
+            using (AndroidJavaObject activity = player.GetStatic<AndroidJavaObject>(CurrentActivity))
+            using (AndroidJavaClass api = new AndroidJavaClass(ClassAndroidAPI))
+                return api.CallStatic<AndroidJavaObject>(ClassInstanceMethod, activity);
         }
     }
 }

@@ -241,7 +241,7 @@ namespace Quarelio.Unity.SQLite
             {
                 DataTable dataTable = db.ExecuteQuery(query);
 
-                if (dataTable != null && dataTable.Rows.Count > 0)
+                if (dataTable != null && (long)dataTable.Rows[0]["count(*)"] > 0)
                 {
                     return true;
                 }
@@ -777,7 +777,7 @@ namespace Quarelio.Unity.SQLite
                 else
                 {
                     // string 타입이 아니면
-                    _str.Append(_connectValues[idx]);
+                    _str.Append(_connectValues[idx] ?? "null");
                 }
             }
         }
@@ -813,7 +813,7 @@ namespace Quarelio.Unity.SQLite
                 }
                 else
                 {
-                    value += keyValuePair.Value?.ToString();
+                    value += keyValuePair.Value?.ToString() ?? "null";
                 }
 
                 _set.Append(string.Format(SetFormat, keyValuePair.Key, value));

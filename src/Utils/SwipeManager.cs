@@ -30,7 +30,7 @@ namespace Quarelio.Unity.Utils {
 		private Vector2 currentSwipe;
 
 		/// <summary>
-		/// iOS, Android and WindowPhone use the mouse path, and every other platform uses the touch
+		/// iOS, Android and WindowPhone use the touch path, and every other platform uses the mouse
 		/// path.
 		/// </summary>
 		void Update() {
@@ -38,10 +38,10 @@ namespace Quarelio.Unity.Utils {
 				case EPlatform.iOS:
 				case EPlatform.Android:
 				case EPlatform.WindowPhone:
-					DetectSwipeEditor();
+					DetectSwipeMobile();
 					break;
 				default: {
-					DetectSwipeMobile();
+					DetectSwipeEditor();
 					break;
 				}
 			}

@@ -122,6 +122,8 @@ namespace Quarelio.Unity.Utils
 
         public static void SetNoBackupFlag(string filePath)
         {
+            if (QuarelioApplication.Setting.Platform == EPlatform.iOS)
+                UnityEngine.iOS.Device.SetNoBackupFlag(filePath);
         }
 
         /// <summary>
@@ -171,44 +173,52 @@ namespace Quarelio.Unity.Utils
 
         public static RectTransform SetAnchorTopLeft(this RectTransform rect)
         {
+            rect.anchorMin = rect.anchorMax = rect.pivot = new Vector2(0, 1);
             return rect;
         }
 
         public static RectTransform SetAnchorTopCenter(this RectTransform rect)
         {
+            rect.anchorMin = rect.anchorMax = rect.pivot = new Vector2(0.5f, 1);
             return rect;
         }
 
 
         public static RectTransform SetAnchorTopRight(this RectTransform rect)
         {
+            rect.anchorMin = rect.anchorMax = rect.pivot = new Vector2(1, 1);
             return rect;
         }
 
         public static RectTransform SetAnchorMiddleLeft(this RectTransform rect)
         {
+            rect.anchorMin = rect.anchorMax = rect.pivot = new Vector2(0, 0.5f);
             return rect;
         }
 
         public static RectTransform SetAnchorMiddleRight(this RectTransform rect)
         {
+            rect.anchorMin = rect.anchorMax = rect.pivot = new Vector2(1, 0.5f);
             return rect;
         }
 
 
         public static RectTransform SetAnchorBottomLeft(this RectTransform rect)
         {
+            rect.anchorMin = rect.anchorMax = rect.pivot = new Vector2(0, 0);
             return rect;
         }
 
         public static RectTransform SetAnchorBottomCenter(this RectTransform rect)
         {
+            rect.anchorMin = rect.anchorMax = rect.pivot = new Vector2(0.5f, 0);
             return rect;
         }
 
 
         public static RectTransform SetAnchorBottomRight(this RectTransform rect)
         {
+            rect.anchorMin = rect.anchorMax = rect.pivot = new Vector2(1, 0);
             return rect;
         }
     }

@@ -143,6 +143,7 @@ namespace Quarelio.Unity.Network.Http
             // moment.
             www.certificateHandler = new CustomCertificateHandler(Singleton<HttpHandler>.Instance.Certificate_Public_Key);
 
+            UnityWebRequestAsyncOperation operation = www.SendWebRequest();
             float progress = 0;
             while (request.OnProgress != null && !(www.isDone) && progress < 1)
             {
@@ -153,7 +154,7 @@ namespace Quarelio.Unity.Network.Http
                 }
                 yield return null;
             }
-            yield return www.SendWebRequest();
+            yield return operation;
 
             if (request.OnResponse != null)
             {

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Component and Behaviour (the engine is not rebuilt here): owner object, lookups, enabled.
+// Stand-in for Unity's UnityEngine.Component and Behaviour (the engine is not rebuilt here): owner object, lookups, enabled, MissingReferenceException.
 using System;
 
 namespace UnityEngine
@@ -37,9 +37,14 @@ namespace UnityEngine
             _gameObject = owner;
         }
 
+        /// <summary>As in Unity, a destroyed component throws MissingReferenceException here.</summary>
         public GameObject gameObject
         {
-            get { return _gameObject; }
+            get
+            {
+                if (destroyed) throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.");
+                return _gameObject;
+            }
         }
 
         public Transform transform
@@ -150,6 +155,13 @@ namespace UnityEngine
             Lifecycle.DestroyCallbacks(this);
             destroyed = true;
             if (_gameObject != null) _gameObject.components.Remove(this);
+        }
+    }
+
+    public class MissingReferenceException : SystemException
+    {
+        public MissingReferenceException(string message) : base(message)
+        {
         }
     }
 

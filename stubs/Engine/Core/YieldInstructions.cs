@@ -47,7 +47,11 @@ namespace UnityEngine
                 {
                     stack.Pop();
                     if (stack.Count == 0) done = true;
-                    continue;
+                    if (done) return;
+                    // The parent resumes on the next frame, so re-yielding a finished enumerator cannot spin.
+                    waitingOn = null;
+                    yieldFrame = Time.frameCount;
+                    return;
                 }
                 object yielded = top.Current;
                 if (yielded is IEnumerator)

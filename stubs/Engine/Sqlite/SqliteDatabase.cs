@@ -8,10 +8,10 @@ public class SqliteDatabase
     private readonly string path;
     private SqliteConnection connection;
 
+    // The file is opened, and created when missing, by the first statement, not here.
     public SqliteDatabase(string dbName)
     {
         path = Path.Combine(Application.persistentDataPath, dbName);
-        Open();
     }
 
     // Opens the file (creating it when missing) unless it is open already.
