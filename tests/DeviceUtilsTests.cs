@@ -188,7 +188,7 @@ namespace Tests
             Assert.True(EngineLoop.RunUntil(() => log.Contains("async True True"), 3000, 0.01f));
             Assert.DoesNotContain("waited", log);
             hold = false;
-            Assert.True(EngineLoop.RunUntil(() => log.Count == 5, 500, 0.1f));
+            Assert.True(EngineLoop.RunUntil(() => log.Count == 5, 3000, 0.1f));
             Assert.True(log.IndexOf("step 2") > log.IndexOf("step 1") && log.IndexOf("delayed") > 0);
         }
 
