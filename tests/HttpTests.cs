@@ -271,5 +271,21 @@ namespace Tests
                 Directory.Delete(dir, true);
             }
         }
+
+        [Fact]
+        public void CertificateHandler_PassesOnlyTheRegisteredKey()
+        {
+            using (var rsa = System.Security.Cryptography.RSA.Create(2048))
+            {
+                var request = new System.Security.Cryptography.X509Certificates.CertificateRequest("CN=localhost", rsa,
+                    System.Security.Cryptography.HashAlgorithmName.SHA256, System.Security.Cryptography.RSASignaturePadding.Pkcs1);
+                var cert = request.CreateSelfSigned(DateTimeOffset.Now, DateTimeOffset.Now.AddDays(1));
+                var validate = typeof(CustomCertificateHandler).GetMethod("ValidateCertificate", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                Func<string, bool> check = key => (bool)validate.Invoke(new CustomCertificateHandler(key), new object[] { cert.RawData });
+                Assert.True(check(null));
+                Assert.True(check(cert.GetPublicKeyString().ToLowerInvariant()));
+                Assert.False(check("3082010A0282010100"));
+            }
+        }
     }
 }
