@@ -62,20 +62,9 @@ namespace UnityEngine
             }
         }
 
-        public string tag
-        {
-            get { return _gameObject.tag; }
-            set { _gameObject.tag = value; }
-        }
-
         public bool CompareTag(string tag)
         {
             return _gameObject.CompareTag(tag);
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return _gameObject.GetComponent(type);
         }
 
         public T GetComponent<T>()
@@ -83,64 +72,9 @@ namespace UnityEngine
             return _gameObject.GetComponent<T>();
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            return _gameObject.GetComponents(type);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return _gameObject.GetComponents<T>();
-        }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
-        {
-            return _gameObject.GetComponentInChildren(type, includeInactive);
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            return _gameObject.GetComponentInChildren<T>(includeInactive);
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            return _gameObject.GetComponentsInChildren(type, includeInactive);
-        }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             return _gameObject.GetComponentsInChildren<T>(includeInactive);
-        }
-
-        public Component GetComponentInParent(Type type)
-        {
-            return _gameObject.GetComponentInParent(type);
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            return _gameObject.GetComponentInParent<T>();
-        }
-
-        public void SendMessage(string methodName)
-        {
-            _gameObject.SendMessage(methodName);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            _gameObject.SendMessage(methodName, value);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            _gameObject.SendMessage(methodName, options);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            _gameObject.SendMessage(methodName, value, options);
         }
 
         /// <summary>Destroying a component runs its OnDisable/OnDestroy and takes it off its object.</summary>

@@ -13,7 +13,6 @@ namespace UnityEngine
             public MonoBehaviour owner;
             public string method;
             public float time;
-            public float rate;
         }
 
         private static readonly List<Coroutine> _coroutines = new List<Coroutine>();
@@ -68,9 +67,9 @@ namespace UnityEngine
             }
         }
 
-        internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator routine)
         {
-            Coroutine c = new Coroutine { owner = owner, root = routine, methodName = methodName };
+            Coroutine c = new Coroutine { owner = owner, root = routine };
             c.stack.Push(routine);
             _coroutines.Add(c);
             c.Step();
@@ -100,9 +99,9 @@ namespace UnityEngine
             _coroutines.RemoveAll(c => c.done);
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float rate)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float delay)
         {
-            _invokes.Add(new InvokeTimer { owner = owner, method = method, time = Time.time + delay, rate = rate });
+            _invokes.Add(new InvokeTimer { owner = owner, method = method, time = Time.time + delay });
         }
 
         internal static void CancelInvokes(MonoBehaviour owner, string method)
@@ -110,18 +109,12 @@ namespace UnityEngine
             _invokes.RemoveAll(t => t.owner == (object)owner && (method == null || t.method == method));
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return _invokes.Exists(t => t.owner == (object)owner && (method == null || t.method == method));
-        }
-
         private static void RunInvokes()
         {
             foreach (InvokeTimer t in _invokes.ToArray())
             {
                 if (t.time > Time.time || !_invokes.Contains(t)) continue;
-                if (t.rate > 0f) t.time += t.rate;
-                else _invokes.Remove(t);
+                _invokes.Remove(t);
                 if (Lifecycle.Find(t.owner.GetType(), t.method, 0) == null)
                 {
                     Debug.LogError("Trying to Invoke method: " + t.owner.GetType().Name + "." + t.method + " couldn't be called.");

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine enums HideFlags and SendMessageOptions (the engine is not rebuilt here).
+// Stand-in for Unity's UnityEngine enum HideFlags (the engine is not rebuilt here).
 using System;
 
 namespace UnityEngine
@@ -6,20 +6,7 @@ namespace UnityEngine
     [Flags]
     public enum HideFlags
     {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
         DontSave = 52,
         HideAndDontSave = 61
-    }
-
-    public enum SendMessageOptions
-    {
-        RequireReceiver = 0,
-        DontRequireReceiver = 1
     }
 }

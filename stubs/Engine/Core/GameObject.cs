@@ -30,11 +30,6 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
 
-        public GameObject gameObject
-        {
-            get { return this; }
-        }
-
         public bool activeSelf
         {
             get { return _activeSelf; }
@@ -53,8 +48,6 @@ namespace UnityEngine
         public bool isStatic { get; set; }
 
         public string tag { get; set; } = "Untagged";
-
-        public int layer { get; set; }
 
         public SceneManagement.Scene scene
         {
@@ -110,10 +103,7 @@ namespace UnityEngine
             if (destroyed) return null;
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                {
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
-                }
+                if (req.m_Type0 != null && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             }
             if (componentType == typeof(RectTransform))
             {
@@ -145,11 +135,6 @@ namespace UnityEngine
             return components.FindAll(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
         }
 
-        public T[] GetComponents<T>()
-        {
-            return Array.ConvertAll(GetComponents(typeof(T)), c => (T)(object)c);
-        }
-
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
         {
             List<Component> found = new List<Component>();
@@ -172,56 +157,15 @@ namespace UnityEngine
             return Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => (T)(object)c);
         }
 
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
-        {
-            Component[] found = GetComponentsInChildren(type, includeInactive);
-            return found.Length > 0 ? found[0] : null;
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        }
-
-        public Component GetComponentInParent(Type type)
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                Component c = t.gameObject.GetComponent(type);
-                if (c != null) return c;
-            }
-            return null;
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            return (T)(object)GetComponentInParent(typeof(T));
-        }
-
+        /// <summary>Calls the method of that name on every MonoBehaviour of this object (a one-parameter form gets null).</summary>
         public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
-        }
-
-        /// <summary>Calls the method of that name on every MonoBehaviour of this object, with the value when it takes one.</summary>
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool received = false;
             foreach (Component c in components.ToArray())
             {
-                if (c is MonoBehaviour && !c.destroyed && Lifecycle.CallWithValue(c, methodName, value)) received = true;
+                if (c is MonoBehaviour && !c.destroyed && Lifecycle.CallWithValue(c, methodName, null)) received = true;
             }
-            if (!received && options == SendMessageOptions.RequireReceiver)
+            if (!received)
             {
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
             }

@@ -5,37 +5,27 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0,
         Escape = 27
     }
 
     public enum TouchPhase
     {
         Began = 0,
-        Moved = 1,
-        Stationary = 2,
-        Ended = 3,
-        Canceled = 4
+        Ended = 3
     }
 
     public enum DeviceOrientation
     {
         Unknown = 0,
-        Portrait = 1,
-        PortraitUpsideDown = 2,
         LandscapeLeft = 3,
-        LandscapeRight = 4,
         FaceUp = 5,
         FaceDown = 6
     }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public static class Input

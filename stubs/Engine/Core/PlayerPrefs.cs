@@ -12,15 +12,5 @@ namespace UnityEngine
             object v;
             return _values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
         }
-
-        public static void SetString(string key, string value)
-        {
-            _values[key] = value;
-        }
-
-        public static void DeleteAll()
-        {
-            _values.Clear();
-        }
     }
 }

@@ -132,24 +132,9 @@ namespace UnityEngine.SceneManagement
             return data;
         }
 
-        public static int sceneCount
-        {
-            get
-            {
-                EnsureStarted();
-                return _loaded.Count;
-            }
-        }
-
         public static Scene GetActiveScene()
         {
             return new Scene(ActiveHandle);
-        }
-
-        public static Scene GetSceneAt(int index)
-        {
-            EnsureStarted();
-            return new Scene(_loaded[index].handle);
         }
 
         /// <summary>The loaded scene of that name, or an invalid Scene.</summary>
@@ -158,16 +143,6 @@ namespace UnityEngine.SceneManagement
             EnsureStarted();
             SceneData data = _loaded.Find(s => s.name == name || s.path == name);
             return new Scene(data == null ? 0 : data.handle);
-        }
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            LoadSceneAsync(sceneName, mode);
-        }
-
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            LoadSceneAsync(sceneBuildIndex, mode);
         }
 
         /// <summary>By name or path in BuildScenes; null (with an error) when absent.</summary>
@@ -182,7 +157,7 @@ namespace UnityEngine.SceneManagement
             return LoadSceneAsync(index, mode);
         }
 
-        /// <summary>The operation is done on the next frame (or the first frame after allowSceneActivation is set back).</summary>
+        /// <summary>The operation is done on the next frame.</summary>
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
         {
             if (sceneBuildIndex < 0 || sceneBuildIndex >= BuildScenes.Count)
@@ -200,11 +175,6 @@ namespace UnityEngine.SceneManagement
         {
             foreach (PendingLoad load in _pending.ToArray())
             {
-                if (!load.operation.allowSceneActivation)
-                {
-                    load.operation.progress = 0.9f;
-                    continue;
-                }
                 _pending.Remove(load);
                 if (load.mode == LoadSceneMode.Single)
                 {

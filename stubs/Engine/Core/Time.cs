@@ -9,7 +9,6 @@ namespace UnityEngine
 
         // Summed in double so that many frames do not drift.
         private static double _time;
-        private static double _unscaledTime;
 
         public static float time
         {
@@ -18,14 +17,7 @@ namespace UnityEngine
 
         public static float deltaTime { get; private set; }
 
-        public static float unscaledTime
-        {
-            get { return (float)_unscaledTime; }
-        }
-
-        public static float unscaledDeltaTime { get; private set; }
         public static int frameCount { get; private set; }
-        public static float timeScale { get; set; } = 1f;
 
         public static float realtimeSinceStartup
         {
@@ -35,9 +27,7 @@ namespace UnityEngine
         internal static void Advance(float dt)
         {
             frameCount++;
-            unscaledDeltaTime = dt;
-            _unscaledTime += dt;
-            deltaTime = dt * timeScale;
+            deltaTime = dt;
             _time += deltaTime;
         }
     }

@@ -105,12 +105,6 @@ namespace UnityEngine
             set { localRotation = _parent == null ? value : Inverse(_parent.rotation) * value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 localEulerAngles
         {
             get { return localRotation.eulerAngles; }
@@ -139,23 +133,6 @@ namespace UnityEngine
             return new Quaternion(-q.x, -q.y, -q.z, q.w);
         }
 
-        /// <summary>A child by name, or by a path of names such as "a/b".</summary>
-        public Transform Find(string n)
-        {
-            Transform t = this;
-            foreach (string part in n.Split('/'))
-            {
-                t = t.children.Find(c => c.name == part);
-                if (t == null) return null;
-            }
-            return t;
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform child in children.ToArray()) child.SetParent(null, true);
-        }
-
         /// <summary>The index among the parent's children, or among the root objects of the scene.</summary>
         public int GetSiblingIndex()
         {
@@ -175,11 +152,6 @@ namespace UnityEngine
             // Roots keep their order in the list of all objects.
             foreach (Transform t in siblings) GameObject.all.Remove(t.gameObject);
             foreach (Transform t in siblings) GameObject.all.Add(t.gameObject);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
         }
 
         public void SetAsLastSibling()

@@ -14,7 +14,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator root;
-        internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object waitingOn;
         internal int yieldFrame;
@@ -113,21 +112,6 @@ namespace UnityEngine
         }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private readonly float _until;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            _until = Time.realtimeSinceStartup + time;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return Time.realtimeSinceStartup < _until; }
-        }
-    }
-
     public sealed class WaitUntil : CustomYieldInstruction
     {
         private readonly Func<bool> _predicate;
@@ -161,33 +145,12 @@ namespace UnityEngine
     /// <summary>A running engine job (scene load, web request); stand-in code of this assembly completes it.</summary>
     public class AsyncOperation : YieldInstruction
     {
-        private Action<AsyncOperation> _completed;
-
         public bool isDone { get; private set; }
-
-        public float progress { get; internal set; }
-
-        public bool allowSceneActivation { get; set; } = true;
-
-        public int priority { get; set; }
-
-        /// <summary>Raised when done; a handler added after that runs at once.</summary>
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (isDone) value(this);
-                else _completed += value;
-            }
-            remove { _completed -= value; }
-        }
 
         internal void Complete()
         {
             if (isDone) return;
-            progress = 1f;
             isDone = true;
-            if (_completed != null) _completed(this);
         }
     }
 }

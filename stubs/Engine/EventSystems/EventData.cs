@@ -3,11 +3,8 @@ namespace UnityEngine.EventSystems
 {
     public class BaseEventData
     {
-        protected readonly EventSystem eventSystem;
-
         public BaseEventData(EventSystem eventSystem)
         {
-            this.eventSystem = eventSystem;
         }
     }
 
@@ -15,9 +12,7 @@ namespace UnityEngine.EventSystems
     {
         public enum InputButton
         {
-            Left = 0,
-            Right = 1,
-            Middle = 2
+            Left = 0
         }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
@@ -26,22 +21,10 @@ namespace UnityEngine.EventSystems
 
         public Vector2 position { get; set; }
 
-        public Vector2 pressPosition { get; set; }
-
         public InputButton button { get; set; }
-
-        public int pointerId { get; set; }
-
-        public int clickCount { get; set; }
     }
 
     public struct RaycastResult
     {
-        public GameObject gameObject;
-        public BaseRaycaster module;
-        public float distance;
-        /// <summary>Position of the result in the raycaster's list.</summary>
-        public float index;
-        public Vector2 screenPosition;
     }
 }

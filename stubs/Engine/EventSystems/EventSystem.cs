@@ -1,15 +1,10 @@
-// Stand-in for Unity's UnityEngine.EventSystems (UIBehaviour, EventSystem, BaseRaycaster): raycasts only; no input module dispatches events.
+// Stand-in for Unity's UnityEngine.EventSystems (UIBehaviour, EventSystem): current only; no input module dispatches events.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
 {
     public abstract class UIBehaviour : MonoBehaviour
     {
-    }
-
-    public abstract class BaseRaycaster : UIBehaviour
-    {
-        public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
     }
 
     /// <summary>
@@ -37,19 +32,6 @@ namespace UnityEngine.EventSystems
         protected virtual void OnDisable()
         {
             systems.Remove(this);
-        }
-
-        /// <summary>
-        /// Clears the list, then appends the hits of every active and enabled GraphicRaycaster in the scene.
-        /// </summary>
-        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
-        {
-            raycastResults.Clear();
-            foreach (var raycaster in FindObjectsOfType<UnityEngine.UI.GraphicRaycaster>())
-            {
-                if (raycaster.isActiveAndEnabled)
-                    raycaster.Raycast(eventData, raycastResults);
-            }
         }
     }
 }

@@ -24,15 +24,6 @@ namespace UnityEngine
         public Vector3 min { get { return center - extents; } }
         public Vector3 max { get { return center + extents; } }
 
-        public bool Contains(Vector3 point)
-        {
-            Vector3 lo = min, hi = max;
-            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-        }
-
-        public static bool operator ==(Bounds a, Bounds b) { return a.center == b.center && a.size == b.size; }
-        public static bool operator !=(Bounds a, Bounds b) { return !(a == b); }
-
         public bool Equals(Bounds other) { return center.Equals(other.center) && size.Equals(other.size); }
         public override bool Equals(object other) { return other is Bounds && Equals((Bounds)other); }
         public override int GetHashCode() { return HashCode.Combine(center, size); }
@@ -55,20 +46,7 @@ namespace UnityEngine
             this.size = size;
         }
 
-        public BoundsInt(int x, int y, int z, int sizeX, int sizeY, int sizeZ)
-            : this(new Vector3Int(x, y, z), new Vector3Int(sizeX, sizeY, sizeZ))
-        {
-        }
-
         public Vector3 center { get { return new Vector3(position.x + size.x / 2f, position.y + size.y / 2f, position.z + size.z / 2f); } }
-        public Vector3Int min { get { return position; } }
-        public Vector3Int max { get { return position + size; } }
-
-        public bool Contains(Vector3Int p)
-        {
-            Vector3Int hi = max;
-            return p.x >= position.x && p.y >= position.y && p.z >= position.z && p.x < hi.x && p.y < hi.y && p.z < hi.z;
-        }
 
         public bool Equals(BoundsInt other) { return position == other.position && size == other.size; }
         public override bool Equals(object other) { return other is BoundsInt && Equals((BoundsInt)other); }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    /// <summary>One recorded Java call: the class, the method or field ("&lt;init&gt;" for a constructor) and the arguments.</summary>
+    /// <summary>One recorded Java call: the class, the method or field and the arguments.</summary>
     public sealed class AndroidJavaCall
     {
         public string ClassName;
@@ -13,7 +13,7 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Every call, field read and construction is appended to Calls. Answers are default(T), except that an
+    /// Every call and field read is appended to Calls. Answers are default(T), except that an
     /// AndroidJavaObject answer is a new placeholder object (class "ClassName.member"), so chained calls are recorded too.
     /// </summary>
     public class AndroidJavaObject : IDisposable
@@ -21,11 +21,6 @@ namespace UnityEngine
         public static readonly List<AndroidJavaCall> Calls = new List<AndroidJavaCall>();
 
         private readonly string className;
-
-        public AndroidJavaObject(string className, params object[] args) : this(className)
-        {
-            Record("<init>", args);
-        }
 
         protected AndroidJavaObject(string className)
         {
@@ -42,19 +37,9 @@ namespace UnityEngine
             return Answer<T>(methodName, args);
         }
 
-        public void CallStatic(string methodName, params object[] args)
-        {
-            Record(methodName, args);
-        }
-
         public T CallStatic<T>(string methodName, params object[] args)
         {
             return Answer<T>(methodName, args);
-        }
-
-        public T Get<T>(string fieldName)
-        {
-            return Answer<T>(fieldName, new object[0]);
         }
 
         public T GetStatic<T>(string fieldName)

@@ -17,13 +17,8 @@ namespace UnityEngine
 
     public sealed class GUILayoutOption
     {
-        internal readonly string type;
-        internal readonly float value;
-
-        internal GUILayoutOption(string type, float value)
+        internal GUILayoutOption()
         {
-            this.type = type;
-            this.value = value;
         }
     }
 
@@ -34,21 +29,12 @@ namespace UnityEngine
         /// <summary>Stand-in record: the text of the last label drawn (GUI.Label or GUILayout.Label), or null.</summary>
         public static string LastLabel { get; set; }
 
-        /// <summary>Stand-in record: the Rect the last GUI.Label was given (default for GUILayout.Label).</summary>
-        public static Rect LastLabelRect { get; set; }
-
         /// <summary>Stand-in record: the style the last label was given, or null.</summary>
         public static GUIStyle LastLabelStyle { get; set; }
-
-        public static void Label(Rect position, string text)
-        {
-            Label(position, text, null);
-        }
 
         public static void Label(Rect position, string text, GUIStyle style)
         {
             LastLabel = text;
-            LastLabelRect = position;
             LastLabelStyle = style;
         }
     }
@@ -78,7 +64,7 @@ namespace UnityEngine
 
         public static GUILayoutOption MaxWidth(float maxWidth)
         {
-            return new GUILayoutOption("MaxWidth", maxWidth);
+            return new GUILayoutOption();
         }
     }
 }

@@ -29,15 +29,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-
-        public Vector3 point { get; internal set; }
-
-        public float distance { get; internal set; }
-
-        public Transform transform
-        {
-            get { return collider != null ? collider.transform : null; }
-        }
     }
 
     public static class Physics
@@ -63,7 +54,7 @@ namespace UnityEngine
                 {
                     best = distance;
                     found = true;
-                    hitInfo = new RaycastHit { collider = collider, point = ray.GetPoint(distance), distance = distance };
+                    hitInfo = new RaycastHit { collider = collider };
                 }
             }
             return found;

@@ -3,22 +3,11 @@ namespace UnityEngine
 {
     public enum FontStyle
     {
-        Normal,
-        Bold,
-        Italic,
-        BoldAndItalic
+        Bold = 1
     }
 
     public enum TextAnchor
     {
-        UpperLeft,
-        UpperCenter,
-        UpperRight,
-        MiddleLeft,
-        MiddleCenter,
-        MiddleRight,
-        LowerLeft,
-        LowerCenter,
-        LowerRight
+        UpperLeft
     }
 }

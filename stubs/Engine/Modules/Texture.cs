@@ -6,23 +6,17 @@ namespace UnityEngine
     public enum FilterMode
     {
         Point,
-        Bilinear,
-        Trilinear
+        Bilinear
     }
 
     public enum TextureWrapMode
     {
-        Repeat,
-        Clamp,
-        Mirror,
-        MirrorOnce
+        Clamp = 1
     }
 
     public enum TextureFormat
     {
-        RGB24 = 3,
         RGBA32 = 4,
-        ARGB32 = 5,
         BGRA32 = 14
     }
 
@@ -104,15 +98,9 @@ namespace UnityEngine
         {
         }
 
-        public Texture2D texture { get; private set; }
-
-        public Rect rect { get; private set; }
-
-        public Vector2 pivot { get; private set; }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot };
+            return new Sprite();
         }
     }
 }

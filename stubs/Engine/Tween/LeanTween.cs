@@ -1,4 +1,4 @@
-// Stand-in for LeanTween (replaced by this small Quarelio.Tween): eased tweens of local position, rotation, scale, UI alpha or a value, advanced each frame.
+// Stand-in for LeanTween (replaced by this small Quarelio.Tween): linear tweens of local position, rotation, scale, UI alpha or a value, advanced each frame.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -10,15 +10,12 @@ namespace Quarelio.Tween
     public enum LeanTweenType
     {
         Unknown,
-        linear,
-        easeInQuad,
-        easeOutQuad,
-        easeInOutQuad
+        linear
     }
 
     /// <summary>
     /// Each tween captures its start value when made, advances by Time.deltaTime in a hidden runner's Update, writes the
-    /// eased value, and at the end calls its completion. A time of 0 writes the end value at once (completion next frame).
+    /// value, and at the end calls its completion. A time of 0 writes the end value at once (completion next frame).
     /// A tween whose object was destroyed is dropped without completion.
     /// </summary>
     public static class LeanTween
@@ -64,7 +61,7 @@ namespace Quarelio.Tween
             }));
         }
 
-        /// <summary>Calls callOnUpdate each frame with the eased value between from and to, tied to gameObject for cancel.</summary>
+        /// <summary>Calls callOnUpdate each frame with the value between from and to, tied to gameObject for cancel.</summary>
         public static LTDescr value(GameObject gameObject, Action<float> callOnUpdate, float from, float to, float time)
         {
             return TweenRunner.Add(new LTDescr(gameObject, time, v => callOnUpdate(from + (to - from) * v)));
@@ -82,7 +79,6 @@ namespace Quarelio.Tween
         internal readonly GameObject target;
         internal readonly float time;
         internal float elapsed;
-        internal LeanTweenType ease = LeanTweenType.linear;
         internal Action onComplete;
         private readonly Action<float> apply;
 
@@ -95,9 +91,9 @@ namespace Quarelio.Tween
                 apply(1f);
         }
 
+        /// <summary>Every type here eases linearly.</summary>
         public LTDescr setEase(LeanTweenType easeType)
         {
-            ease = easeType;
             return this;
         }
 
@@ -112,23 +108,8 @@ namespace Quarelio.Tween
         {
             elapsed += dt;
             float t = time <= 0 ? 1f : Mathf.Clamp01(elapsed / time);
-            apply(Ease(t));
+            apply(t);
             return t >= 1f;
-        }
-
-        private float Ease(float t)
-        {
-            switch (ease)
-            {
-                case LeanTweenType.easeInQuad:
-                    return t * t;
-                case LeanTweenType.easeOutQuad:
-                    return t * (2f - t);
-                case LeanTweenType.easeInOutQuad:
-                    return t < 0.5f ? 2f * t * t : -1f + (4f - 2f * t) * t;
-                default:
-                    return t;
-            }
         }
     }
 

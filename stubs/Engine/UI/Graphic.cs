@@ -40,12 +40,9 @@ namespace UnityEngine.UI
         public string text { get; set; } = string.Empty;
 
         public FontStyle fontStyle { get; set; }
-
-        public int fontSize { get; set; } = 14;
     }
 
     public class Image : MaskableGraphic
     {
-        public Sprite sprite { get; set; }
     }
 }

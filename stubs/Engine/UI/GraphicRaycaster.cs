@@ -10,9 +10,9 @@ namespace UnityEngine.UI
     /// Canvas is this raycaster's; they come topmost first (the last in hierarchy order first).
     /// </summary>
     [RequireComponent(typeof(Canvas))]
-    public class GraphicRaycaster : BaseRaycaster
+    public class GraphicRaycaster : UIBehaviour
     {
-        public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
+        public void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
         {
             var canvas = GetComponent<Canvas>();
             var graphics = GetComponentsInChildren<Graphic>();
@@ -27,13 +27,7 @@ namespace UnityEngine.UI
                 var point = eventData.position;
                 if (Mathf.Abs(point.x - center.x) <= size.x / 2 && Mathf.Abs(point.y - center.y) <= size.y / 2)
                 {
-                    resultAppendList.Add(new RaycastResult
-                    {
-                        gameObject = graphic.gameObject,
-                        module = this,
-                        index = resultAppendList.Count,
-                        screenPosition = point
-                    });
+                    resultAppendList.Add(new RaycastResult());
                 }
             }
         }
