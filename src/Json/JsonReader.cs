@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Text;
 using Quarelio.Common.Configuration;
 using Quarelio.Common.Injection;
+using Quarelio.Reflection;
 
 namespace Quarelio.Json
 {
@@ -41,13 +42,12 @@ namespace Quarelio.Json
             JsonInfoType info;
             if (dict != null && injection != null && injection.TryGetPropType(t, out info))
                 return injection.ConvertData(dict, info);
-            if (t.IsEnum)
-                return node is string ? Enum.Parse(t, (string)node) : Enum.ToObject(t, Convert.ToInt64(node, CultureInfo.InvariantCulture));
             if (list != null)
                 return ToList(list, t);
             if (dict != null)
                 return typeof(IDictionary).IsAssignableFrom(t) ? ToDictionary(dict, t) : ToObject(dict, t);
-            return Convert.ChangeType(node, t, CultureInfo.InvariantCulture);
+            // Enums from a name or a number, numbers and text to the member's type: the same rules as the model setters.
+            return MemberValue.ChangeType(node, t);
         }
 
         static object ToList(List<object> node, Type t)
