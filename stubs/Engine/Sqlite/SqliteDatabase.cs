@@ -14,28 +14,21 @@ public class SqliteDatabase
         path = Path.Combine(Application.persistentDataPath, dbName);
     }
 
-    // Opens the file (creating it when missing) unless it is open already.
+    // Opens the file (creating it when missing) unless it is open already; callers turn SQLite's errors into SqliteException.
     private SqliteConnection Open()
     {
         if (connection != null)
             return connection;
 
-        try
-        {
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            // Without pooling, Close releases the file, so it can be deleted.
-            SqliteConnectionStringBuilder builder = new SqliteConnectionStringBuilder { DataSource = path, Pooling = false };
-            SqliteConnection opened = new SqliteConnection(builder.ToString());
-            opened.Open();
-            // Device builds of SQLite take double-quoted string literals; the bundled library needs this to allow them.
-            SQLitePCL.raw.sqlite3_db_config(opened.Handle, SQLitePCL.raw.SQLITE_DBCONFIG_DQS_DML, 1, out _);
-            connection = opened;
-            return connection;
-        }
-        catch (Microsoft.Data.Sqlite.SqliteException e)
-        {
-            throw new SqliteException(e.Message, e);
-        }
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        // Without pooling, Close releases the file, so it can be deleted.
+        SqliteConnectionStringBuilder builder = new SqliteConnectionStringBuilder { DataSource = path, Pooling = false };
+        SqliteConnection opened = new SqliteConnection(builder.ToString());
+        opened.Open();
+        // Device builds of SQLite take double-quoted string literals; the bundled library needs this to allow them.
+        SQLitePCL.raw.sqlite3_db_config(opened.Handle, SQLitePCL.raw.SQLITE_DBCONFIG_DQS_DML, 1, out _);
+        connection = opened;
+        return connection;
     }
 
     public DataTable ExecuteQuery(string query)
