@@ -33,6 +33,12 @@ namespace UnityEngine.Networking
             get { return done; }
         }
 
+        /// <summary>Once done: the failure's message when no response came, the status line for an error status, else null.</summary>
+        public string error
+        {
+            get { return exceptionMessage ?? (responseCode >= 400 ? statusLine : null); }
+        }
+
         public float progress01
         {
             get { return progress; }

@@ -106,14 +106,7 @@ namespace UnityEngine.Networking
         /// <summary>Null on success; "HTTP/1.1 404 Not Found" for an error status; the failure's message when no response came.</summary>
         public string error
         {
-            get
-            {
-                if (!isDone)
-                    return null;
-                if (transfer.exceptionMessage != null)
-                    return transfer.exceptionMessage;
-                return transfer.responseCode >= 400 ? transfer.statusLine : null;
-            }
+            get { return isDone ? transfer.error : null; }
         }
 
         public static UnityWebRequest Get(string uri)

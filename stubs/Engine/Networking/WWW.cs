@@ -68,14 +68,11 @@ namespace UnityEngine
         {
             get
             {
-                if (!isDone)
+                if (!isDone || transfer.error == null)
                     return null;
                 if (transfer.exceptionMessage != null)
                     return transfer.exceptionMessage;
-                if (transfer.responseCode < 400)
-                    return null;
-                int space = transfer.statusLine.IndexOf(' ');
-                return transfer.statusLine.Substring(space + 1);
+                return transfer.statusLine.Substring(transfer.statusLine.IndexOf(' ') + 1);
             }
         }
 
