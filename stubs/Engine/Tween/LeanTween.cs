@@ -23,23 +23,25 @@ namespace Quarelio.Tween
         public static LTDescr moveLocal(GameObject gameObject, Vector3 to, float time)
         {
             var t = gameObject.transform;
-            Vector3 from = t.localPosition;
-            return TweenRunner.Add(new LTDescr(gameObject, time, v => t.localPosition = Vector3.LerpUnclamped(from, to, v)));
+            return Vector(gameObject, t.localPosition, to, time, v => t.localPosition = v);
         }
 
         public static LTDescr scale(GameObject gameObject, Vector3 to, float time)
         {
             var t = gameObject.transform;
-            Vector3 from = t.localScale;
-            return TweenRunner.Add(new LTDescr(gameObject, time, v => t.localScale = Vector3.LerpUnclamped(from, to, v)));
+            return Vector(gameObject, t.localScale, to, time, v => t.localScale = v);
         }
 
         /// <summary>Tweens the local Euler angles component by component from their current values.</summary>
         public static LTDescr rotateLocal(GameObject gameObject, Vector3 to, float time)
         {
             var t = gameObject.transform;
-            Vector3 from = t.localEulerAngles;
-            return TweenRunner.Add(new LTDescr(gameObject, time, v => t.localEulerAngles = Vector3.LerpUnclamped(from, to, v)));
+            return Vector(gameObject, t.localEulerAngles, to, time, v => t.localEulerAngles = v);
+        }
+
+        private static LTDescr Vector(GameObject gameObject, Vector3 from, Vector3 to, float time, Action<Vector3> set)
+        {
+            return TweenRunner.Add(new LTDescr(gameObject, time, v => set(Vector3.LerpUnclamped(from, to, v))));
         }
 
         /// <summary>Tweens the colour alpha of the Graphics on the object and its children, from the first one's alpha.</summary>
