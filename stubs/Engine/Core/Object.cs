@@ -99,14 +99,10 @@ namespace UnityEngine
             go.sceneHandle = SceneManagement.SceneManager.DontDestroyOnLoadHandle;
         }
 
+        /// <summary>A copy of a GameObject (or of a component's GameObject) with its components and children, at the root.</summary>
         public static Object Instantiate(Object original)
         {
-            return Instantiate(original, null, false);
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return Cloner.Clone(original, parent, instantiateInWorldSpace);
+            return Cloner.Clone(original);
         }
 
         public static T Instantiate<T>(T original) where T : Object
