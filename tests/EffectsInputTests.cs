@@ -28,6 +28,13 @@ namespace Tests
             return new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
         }
 
+        // As Unity's event system does: every IPointerClickHandler on the object gets the click.
+        static void Click(GameObject go)
+        {
+            go.GetComponent<Button>().OnPointerClick(Pointer());
+            go.GetComponent<TestPointerButton>().OnPointerClick(Pointer());
+        }
+
         static Vector3 Read(GameObject go, EffectType type)
         {
             switch (type)
@@ -62,6 +69,30 @@ namespace Tests
                 Assert.True(Vector3.Distance(mid, start) > 1e-3f && Vector3.Distance(mid, end) > 1e-3f, mid.ToString());
                 Assert.True(EngineLoop.RunUntil(() => done, 60));
                 Assert.True(Vector3.Distance(Read(go, type), end) < 1e-3f, Read(go, type).ToString());
+            }
+            finally
+            {
+                Object.DestroyImmediate(go);
+            }
+        }
+
+        [Fact]
+        public void RotateEffectTurnsEachAxisTheShortWay()
+        {
+            var go = new GameObject("rot", typeof(Host));
+            try
+            {
+                bool done = false;
+                var action = new EffectAction { @object = go, type = EffectType.Rotate, from = new Vector3(0, 0, -45), to = new Vector3(0, 0, 90),
+                    time = 1f, callback = () => done = true };
+                go.GetComponent<Host>().StartCoroutine(action.DoAction());
+                Assert.True(EngineLoop.RunUntil(() =>
+                {
+                    float z = go.transform.localEulerAngles.z;
+                    Assert.InRange(z > 180 ? z - 360 : z, -45.01f, 90.01f);
+                    return done;
+                }, 90));
+                Assert.Equal(90f, go.transform.localEulerAngles.z, 3);
             }
             finally
             {
@@ -123,7 +154,7 @@ namespace Tests
                 for (int i = 0; i < 12; i++) EngineLoop.Tick();
                 Assert.Equal(new object[] { go, "long" }, got);
                 btn.OnPointerUp(Pointer());
-                btn.OnPointerClick(Pointer());
+                Click(go);
                 Assert.Equal(2, got.Count);
 
                 // A short press after it clicks again; its long press is cancelled on release.
@@ -131,7 +162,7 @@ namespace Tests
                 EngineLoop.Tick();
                 btn.OnPointerUp(Pointer());
                 Thread.Sleep(110);
-                btn.OnPointerClick(Pointer());
+                Click(go);
                 for (int i = 0; i < 70; i++) EngineLoop.Tick();
                 Assert.Equal(new object[] { go, "long", "click" }, got);
             }
@@ -149,13 +180,12 @@ namespace Tests
             {
                 int clicks = 0;
                 QuarelioPointerButton<TestPointerButton>.AddClick<TestPointerButton>(go, o => clicks++);
-                var btn = go.GetComponent<TestPointerButton>();
                 Thread.Sleep(110);
-                btn.OnPointerClick(Pointer());
-                btn.OnPointerClick(Pointer());
+                Click(go);
+                Click(go);
                 Assert.Equal(1, clicks);
                 Thread.Sleep(110);
-                btn.OnPointerClick(Pointer());
+                Click(go);
                 Assert.Equal(2, clicks);
             }
             finally
@@ -257,6 +287,7 @@ namespace Tests
                     Assert.Equal(p == hit ? 1 : 0, box.GetComponent<Target>().Clicks);
                 }
                 Assert.True(got == box && touches.LastTouch == box);
+                if (touch) Input.SetTouches(new Touch { phase = TouchPhase.Ended, position = hit });
                 EngineLoop.Tick();
                 Assert.Equal(1, box.GetComponent<Target>().Clicks);
             }

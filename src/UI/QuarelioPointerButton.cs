@@ -51,7 +51,6 @@ namespace Quarelio.Unity.UI
         protected virtual void Awake()
         {
             _btn = gameObject.GetComponent<Button>();
-            _btn.onClick.AddListener(OnButtonClick);
             SetEnable(isEnable);
         }
 

@@ -53,7 +53,7 @@ namespace Quarelio.Unity.Utils {
 					return;
 	
 				//Check if we've begun touching the screen
-				isTouch = Input.touchCount > 0;
+				isTouch = Input.touches[0].phase == TouchPhase.Began;
 				//Position to check touch input
 				position = Input.touches[0].position;
 			}

@@ -32,11 +32,15 @@ namespace Quarelio.Tween
             return Vector(gameObject, t.localScale, to, time, v => t.localScale = v);
         }
 
-        /// <summary>Tweens the local Euler angles component by component from their current values.</summary>
+        /// <summary>Tweens the local Euler angles component by component, each turning the short way to its target.</summary>
         public static LTDescr rotateLocal(GameObject gameObject, Vector3 to, float time)
         {
             var t = gameObject.transform;
-            return Vector(gameObject, t.localEulerAngles, to, time, v => t.localEulerAngles = v);
+            Vector3 from = t.localEulerAngles;
+            // Each axis starts at the equal angle nearest its target: 315 against 90 starts at -45.
+            for (int i = 0; i < 3; i++)
+                from[i] = to[i] + ((from[i] - to[i]) % 360f + 540f) % 360f - 180f;
+            return Vector(gameObject, from, to, time, v => t.localEulerAngles = v);
         }
 
         private static LTDescr Vector(GameObject gameObject, Vector3 from, Vector3 to, float time, Action<Vector3> set)
