@@ -68,7 +68,7 @@ namespace Quarelio.Unity
 		public static bool UpdateRow(uint rowId, T newData)
 		{
 			AssetTable table = GetAssetTable();
-			// If rowId does not exist, GetRow gives an empty dict and the model keeps its
+			// If rowId does not exist, GetRow gives only the row id and the model keeps its
 			// defaults; the per-column updates then find no row.
 			T oldModel = ConvertDictToModel(table, table.GetRow(rowId));
 			oldModel.RowId = rowId;

@@ -45,7 +45,7 @@ namespace Quarelio.Unity
 
 		public Dictionary<string, object> GetRow(uint rowId)
 		{
-			Dictionary<string, object> dict = new Dictionary<string, object>();
+			Dictionary<string, object> dict = new Dictionary<string, object> {{PRIMARY_KEY_NAME, rowId}};
 			
 			List<AssetDataSerializable> sameIdElements = realDatas.FindAll(p=>p.rowId == rowId);
 			foreach (var data in sameIdElements)

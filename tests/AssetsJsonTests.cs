@@ -58,6 +58,10 @@ namespace Tests
                 Assert.Equal(new Vector3(2, 2, 3), second.Spawn);
                 Assert.Equal(Color.red, second.Tint);
                 Assert.Same(icon, second.Icon);
+                Assert.Equal(2u, second.RowId);
+                Assert.True(second.UpdateRow(new Hero { Level = 20, Tint = Color.red, Icon = icon }));
+                Assert.Equal(20, Hero.GetRow(2).Level);
+                Assert.Equal(1, Hero.GetRow(1).Level);
 
                 Assert.True(Hero.UpdateRow(3, new Hero { Level = 30, Name = "x", Spawn = Vector3.one, Tint = Color.blue, Icon = icon }));
                 Assert.Equal(30, Hero.GetRow(3).Level);

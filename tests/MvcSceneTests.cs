@@ -269,5 +269,22 @@ namespace Tests
                 Assert.Equal(new[] { "Start C>B", "Finish C>B", "Start B>A", "Finish B>A" }, GameSceneTransfer.Calls.Skip(6));
             }
         }
+
+        [Fact]
+        public void LoadThatTheEngineRefusesLeavesTheHistoryAsItWas()
+        {
+            using (new Scenes())
+            {
+                Load(cb => EsSceneManager.LoadScene("A", LoadSceneMode.Single, cb, false));
+                bool called = false;
+                EsSceneManager.LoadScene("Dungeon", LoadSceneMode.Single, sc => called = true);
+                Assert.True(EngineLoop.RunUntil(() => called, 10));
+                Assert.False(EsSceneManager.LoadScenePrev());
+                Load(cb => EsSceneManager.LoadScene("B", LoadSceneMode.Single, cb));
+                EsSceneManager.LoadScene("Dungeon");
+                EngineLoop.Tick();
+                Assert.Equal("A", Load(cb => Assert.True(EsSceneManager.LoadScenePrev(cb))));
+            }
+        }
     }
 }

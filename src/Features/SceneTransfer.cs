@@ -29,10 +29,7 @@ namespace Quarelio.Unity.MVC
         public void LoadScene(string sceneName, LoadSceneMode mode, Action<Scene> callback, bool addHistory)
         {
             var current = SceneManager.GetActiveScene().name;
-            // Nothing is recorded when no scene is open yet.
-            if (addHistory && !string.IsNullOrEmpty(current))
-                history.Add(new SceneHistory(current, mode));
-            EsSceneManager.Instance.StartCoroutine(DoLoadScene(current, sceneName, mode, callback));
+            EsSceneManager.Instance.StartCoroutine(DoLoadScene(current, sceneName, mode, callback, addHistory));
         }
 
         /// <summary>
@@ -48,11 +45,15 @@ namespace Quarelio.Unity.MVC
             return true;
         }
 
-        private IEnumerator DoLoadScene(string fromScene, string toScene, LoadSceneMode mode, Action<Scene> callback)
+        private IEnumerator DoLoadScene(string fromScene, string toScene, LoadSceneMode mode, Action<Scene> callback, bool addHistory)
         {
             if (sceneTranfer != null)
                 yield return sceneTranfer.OnLoadSceneStart(fromScene, toScene, mode);
-            yield return SceneManager.LoadSceneAsync(toScene, mode);
+            var operation = SceneManager.LoadSceneAsync(toScene, mode);
+            // Only a load that the engine started is recorded, and nothing when no scene is open yet.
+            if (operation != null && addHistory && !string.IsNullOrEmpty(fromScene))
+                history.Add(new SceneHistory(fromScene, mode));
+            yield return operation;
             if (sceneTranfer != null)
                 yield return sceneTranfer.OnLoadSceneFinish(fromScene, toScene, mode);
             if (callback != null)
