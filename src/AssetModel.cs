@@ -71,7 +71,6 @@ namespace Quarelio.Unity
 			// If rowId does not exist, GetRow gives only the row id and the model keeps its
 			// defaults; the per-column updates then find no row.
 			T oldModel = ConvertDictToModel(table, table.GetRow(rowId));
-			oldModel.RowId = rowId;
 			return oldModel.UpdateRow(newData);
 		}
 
