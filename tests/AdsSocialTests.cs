@@ -73,6 +73,11 @@ namespace Tests
             Assert.True(EngineLoop.RunUntil(() => request.WatchAdsCount == 1, 10));
             Assert.True(loaded);
             Assert.True(request.IsShowing.Value);
+            ModuleHandler.Ads.ShowBanner(false, type: typeof(LateNetwork), isWaitUtilAvaiable: false);
+            request.IsAvaiable.Value = false;
+            request.IsAvaiable.Value = true;
+            Assert.Equal(1, request.WatchAdsCount);
+            Assert.False(request.IsShowing.Value);
         }
 
         [Fact]
@@ -193,6 +198,17 @@ namespace Tests
             Assert.Same(net, ads.GetAdsAvailable(AdsFormat.Interstitial, typeof(LateNetwork)));
             Assert.IsType<AdsDefault>(ads.GetAdsAvailable(AdsFormat.Interstitial, typeof(AdsDefault), false));
             Assert.Null(ads.GetAdsAvailable(AdsFormat.Banner));
+        }
+
+        [Fact]
+        public void WithoutReadinessCheck_LoadStateDecides()
+        {
+            var net = new StandInAdNetwork(AdsFormat.OfferWall);
+            var request = net.GetAdRequest(AdsFormat.OfferWall);
+            request.Initialize("u", () => { }, null);
+            Assert.False(net.IsAdsAvaiable(AdsFormat.OfferWall));
+            request.OnLoadedEvent("u");
+            Assert.True(net.IsAdsAvaiable(AdsFormat.OfferWall));
         }
 
         [Fact]

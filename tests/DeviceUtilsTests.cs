@@ -157,6 +157,8 @@ namespace Tests
                 var thing = Thing.GetInstance();
                 Assert.Equal("Thing@Parent@" + new Vector3(1, 2, 3), thing.SeenAtInit);
                 Assert.Equal(new Vector3(2, 2, 2), thing.transform.localScale);
+                Thing.Parent = null;
+                Assert.Null(Thing.GetInstance());
             }
             finally
             {

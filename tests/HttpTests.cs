@@ -165,13 +165,13 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(true, HttpMethod.GET, "/echo?a=1&b=x", "")]
-        [InlineData(false, HttpMethod.GET, "/echo?a=1&b=x", "")]
-        [InlineData(true, HttpMethod.POST, "/echo", "a=1&b=x")]
+        [InlineData(true, HttpMethod.GET, "/echo?a=1&b=x+y%26%C3%A9", "")]
+        [InlineData(false, HttpMethod.GET, "/echo?a=1&b=x+y%26%C3%A9", "")]
+        [InlineData(true, HttpMethod.POST, "/echo", "a=1&b=x+y%26%C3%A9")]
         public void Transports_GetQueryAndPostForm(bool legacy, HttpMethod verb, string expectedUrl, string expectedBody)
         {
             IHttp http = legacy ? (IHttp)new HttpUnity() : new HttpUnityWebRequest();
-            var resp = Call(http, "echo", verb, new Dictionary<string, object> { { "a", 1 }, { "b", "x" } }, new Dictionary<string, string> { { "X-Test", "v2" } });
+            var resp = Call(http, "echo", verb, new Dictionary<string, object> { { "a", 1 }, { "b", "x y&\u00e9" } }, new Dictionary<string, string> { { "X-Test", "v2" } });
             Assert.Equal("hello", resp.Content);
             Assert.Equal(200, resp.Status);
             Assert.Equal(verb.ToString(), method);
@@ -242,7 +242,10 @@ namespace Tests
                     cache.Load(url, (t, e) => tex = t);
                     Run(() => tex != null);
                 }
-                Assert.Equal(2, imageHits);
+                Texture2D direct = null;
+                new CacheImageDevice().Load(url, (t, e) => direct = t);
+                Run(() => direct != null);
+                Assert.Equal(3, imageHits);
                 Assert.False(cache.IsCacheURL(url));
             }
             finally

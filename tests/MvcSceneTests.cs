@@ -114,6 +114,7 @@ namespace Tests
                 Assert.False(kept.gameObject.activeSelf);
                 Assert.Same(kept, EsSceneManager.GetOrCreateView<KeptView>());
                 Assert.True(low == null);
+                Assert.False(low.IsAlive);
                 next = EsSceneManager.GetOrCreateView<LowView>();
                 Assert.NotSame(low, next);
             }

@@ -76,21 +76,27 @@ namespace Quarelio.Unity.Advertising
                     {
                         if (AppSetting.IsDebugMode)
                             Log.Info($"Debug [{ads.GetType().Name}] Waiting Banner Init...");
-                        // Each wait adds a new subscription that reruns the whole call. The shown
-                        // code never removes them, so repeated waits pile up handlers.
-                        request.IsInitialized.SubscribeOnChange(value =>
+                        // Each wait adds a subscription that removes itself on the first change and
+                        // then reruns the whole call once.
+                        Action<bool> onInitialized = null;
+                        onInitialized = value =>
                         {
+                            request.IsInitialized.UnsubscribeOnChange(onInitialized);
                             ShowBanner(isShowOrHide, onLoaded, onClicked, param, type, isWaitUtilAvaiable);
-                        });
+                        };
+                        request.IsInitialized.SubscribeOnChange(onInitialized);
                     }
                     else if (!request.IsAvaiable.Value)
                     {
                         if (AppSetting.IsDebugMode)
                             Log.Info($"Debug [{ads.GetType().Name}] Waiting Banner Loading...");
-                        request.IsAvaiable.SubscribeOnChange(value =>
+                        Action<bool> onAvaiable = null;
+                        onAvaiable = value =>
                         {
+                            request.IsAvaiable.UnsubscribeOnChange(onAvaiable);
                             ShowBanner(isShowOrHide, onLoaded, onClicked, param, type, isWaitUtilAvaiable);
-                        });
+                        };
+                        request.IsAvaiable.SubscribeOnChange(onAvaiable);
                     }
                     else
                     {

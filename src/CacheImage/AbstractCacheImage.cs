@@ -99,7 +99,8 @@ namespace Quarelio.Unity.CacheImage
                     if (string.IsNullOrEmpty(result.error))
                     {
                         Texture2D texture = CreateTexure(bytes, false);
-                        if (isStorageInCache)
+                        // WebGL has no file cache, so there the texture is handed on as downloaded.
+                        if (isStorageInCache && QuarelioApplication.Setting.Platform != EPlatform.WebGL)
                         {
                             // Callers get the texture decoded back from the saved file, so a first
                             // load and a cached load yield the same pixels.

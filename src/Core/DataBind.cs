@@ -29,5 +29,10 @@ namespace Quarelio.Unity
         {
             _onChange += onChange;
         }
+
+        public void UnsubscribeOnChange(Action<T> onChange)
+        {
+            _onChange -= onChange;
+        }
     }
 }

@@ -34,10 +34,10 @@ namespace Quarelio.Unity.MVC
 				protected virtual bool IsDestroyOnHide { get; } = true;
 				protected Action onViewHide;
 				/// <summary>
-				/// Unity's overloaded null check makes this false once the GameObject is destroyed,
-				/// even though the reference remains.
+				/// Unity's overloaded null check makes this false once the view or its GameObject is
+				/// destroyed, even though the reference remains.
 				/// </summary>
-				public bool IsAlive => gameObject != null;
+				public bool IsAlive => this != null && gameObject != null;
 
 				public BaseView SetOnHide(Action onHide)
 				{

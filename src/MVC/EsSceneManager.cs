@@ -116,15 +116,14 @@ namespace Quarelio.Unity.MVC
 				/// <summary>
 				/// Puts the window just before the lowest sibling of the next higher renderOrder,
 				/// so higher orders draw on top. Example: with orders 1 and 9 present, a new
-				/// order-5 view goes before the first order-9 sibling. FirstOrDefault yields 0 when
-				/// no higher order exists, so only a positive next order moves the window;
-				/// otherwise it goes last.
+				/// order-5 view goes before the first order-9 sibling. When no higher order exists,
+				/// the window goes last.
 				/// </summary>
 				private void Sort(BaseView window)
 				{
-						var nearOrder = listViewInstance.Where(p => p.renderOrder > window.renderOrder).OrderBy(p => p.renderOrder).Take(1).Select(p => p.renderOrder).FirstOrDefault();
+						var nearOrder = listViewInstance.Where(p => p.renderOrder > window.renderOrder).OrderBy(p => p.renderOrder).Take(1).Select(p => (int?)p.renderOrder).FirstOrDefault();
 						int indexNearest = 0;
-						if (nearOrder > 0)
+						if (nearOrder != null)
 						{
 								indexNearest = listViewInstance.Where(p => p.renderOrder == nearOrder).Select(p => p == null ? 0 : p.transform.GetSiblingIndex()).Min();
 								window.transform.SetSiblingIndex(indexNearest);

@@ -40,6 +40,8 @@ namespace Quarelio.Unity.Patterns {
 					instance.InitObject();
 				} catch (Exception e) {
 					Log.Error ("Could not instantiate FactoryPrefabAttribute even though prefab attribute was set: " + e.Message + "\n" + e.StackTrace);
+					if (obj != null) Destroy(obj);
+					instance = default(T);
 				}
 			}
 			return instance;

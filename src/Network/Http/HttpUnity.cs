@@ -84,7 +84,7 @@ namespace Quarelio.Unity.Network.Http
                         // query string is used only for GET.
                         string value = data.ToString();
                         form.AddField(key, value);
-                        encodeGetParams += string.Format("&{0}={1}", key, value);
+                        encodeGetParams += string.Format("&{0}={1}", UnityWebRequest.EscapeURL(key), UnityWebRequest.EscapeURL(value));
                     }
                 }
             }

@@ -109,6 +109,12 @@ namespace UnityEngine.Networking
             get { return isDone ? transfer.error : null; }
         }
 
+        /// <summary>Form-encodes the text: a space becomes "+", reserved and non-ASCII characters %XX of their UTF-8 bytes.</summary>
+        public static string EscapeURL(string s)
+        {
+            return System.Net.WebUtility.UrlEncode(s);
+        }
+
         public static UnityWebRequest Get(string uri)
         {
             return new UnityWebRequest(uri, "GET");
