@@ -45,19 +45,20 @@ namespace Quarelio.Unity
 		/// <param name="newData"> New values data </param>
 		public bool UpdateRow(T newData)
 		{
+			bool result = true;
 			try{
 				AssetTable table = GetAssetTable();
 				Dictionary<string, object> dict = ConvertModelToDict(newData);
 				// Each key is written as its own cell, so a failure partway leaves earlier columns
-				// already updated before false is returned.
+				// already updated before false is returned; a row without cells gives false.
 				foreach (var key in dict.Keys)
 				{
-					table.UpdateRowWithColumn(key, RowId, dict[key]);
+					result &= table.UpdateRowWithColumn(key, RowId, dict[key]);
 				}				
 			}catch{
 				return false;
 			}
-			return true;
+			return result;
 		}
 
 		/// <summary>
@@ -69,7 +70,7 @@ namespace Quarelio.Unity
 		{
 			AssetTable table = GetAssetTable();
 			// If rowId does not exist, GetRow gives only the row id and the model keeps its
-			// defaults; the per-column updates then find no row.
+			// defaults; the per-column updates then find no row and false is returned.
 			T oldModel = ConvertDictToModel(table, table.GetRow(rowId));
 			return oldModel.UpdateRow(newData);
 		}

@@ -133,8 +133,8 @@ namespace Quarelio.Unity
 		{
 			try
 			{
-				// The id is taken before any cell is written; the catch below gives it back if
-				// writing fails.
+				// The id is taken before any cell is written; the catch below drops the cells
+				// already written and gives the id back if writing fails.
 				createdId++;
 				foreach (var colData in this.column)
 				{
@@ -157,6 +157,7 @@ namespace Quarelio.Unity
 			}
 			catch (Exception e)
 			{
+				realDatas.RemoveAll(p => p.rowId == createdId);
 				createdId--;
 				Debug.LogException(e);
 			}

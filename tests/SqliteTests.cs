@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using Quarelio.Unity.SQLite;
 using UnityEngine;
@@ -20,12 +21,15 @@ namespace Tests
         }
 
         private readonly string oldPath = Application.persistentDataPath;
+        private readonly CultureInfo oldCulture = CultureInfo.CurrentCulture;
         private readonly string dir = Directory.CreateTempSubdirectory("sqlite-test").FullName;
         private readonly string db = "t" + Guid.NewGuid().ToString("N") + ".db";
 
         public SqliteTests()
         {
             Application.persistentDataPath = dir;
+            // A device whose locale writes 2.5 as "2,5".
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         }
 
         public void Dispose()
@@ -39,6 +43,7 @@ namespace Tests
             finally
             {
                 Application.persistentDataPath = oldPath;
+                CultureInfo.CurrentCulture = oldCulture;
             }
         }
 
@@ -122,6 +127,12 @@ namespace Tests
             Assert.Equal(new object[] { 1L, 7L, 8L }, rows.ConvertAll(r => r.Values["id"]));
             Assert.Equal(new object[] { "say \"hi\"", "b", "" }, rows.ConvertAll(r => r.Values["name"]));
             Assert.Equal("", rows[0].Values["rank"]);
+
+            var many = new List<ContentValues>();
+            for (int i = 10; i < 1210; i++)
+                many.Add(Row("id", i, "name", "n", "hp", 0.5, "rank", 0));
+            SQLiteManager.MultiInsert(db, "hero", many);
+            Assert.Equal(1203, All().Count);
         }
 
         [Fact]

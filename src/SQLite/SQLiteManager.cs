@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
@@ -260,7 +261,7 @@ namespace Quarelio.Unity.SQLite
         }
 
         /// <summary>
-        /// Builds one "insert into T select ... union all select ..." statement for all rows. No
+        /// Builds "insert into T select ... union all select ..." statements of up to 500 rows. No
         /// column list is given, so values land in the table's columns by position, and the "as"
         /// names on the first row do not choose columns. Every row's Values must therefore list the
         /// same keys in the table's column order. Example: rows {Id=1, Name="a"} and {Id=2,
@@ -313,7 +314,7 @@ namespace Quarelio.Unity.SQLite
                         }
                         else
                         {
-                            sb1.Append(string.Format(" {0} as {1}", value, key));
+                            sb1.Append(string.Format(CultureInfo.InvariantCulture, " {0} as {1}", value, key));
                         }
                     }
                 }
@@ -322,17 +323,27 @@ namespace Quarelio.Unity.SQLite
             }
             sb.Append(sb1);
             loopIndex++;
+            // SQLite takes at most 500 selects in one compound select, so each full statement is
+            // sent and the next rows begin another.
+            int selects = 1;
 
             for (int i = loopIndex; i < _valuesList.Count; i++)
             {
                 ContentValues item = _valuesList[i];
                 if (item == null) continue;
 
+                if (selects == 500)
+                {
+                    Insert(LoadDB(_dbName), sb.ToString());
+                    sb = new StringBuilder("insert into " + _tableName + " select");
+                    selects = 0;
+                }
+
                 sb1 = new StringBuilder();
                 bool first = true;
                 foreach (KeyValuePair<string, object> kv in item.Values)
                 {
-                    if (first) sb1.Append(" union all select ");
+                    if (first) sb1.Append(selects == 0 ? " " : " union all select ");
                     else sb1.Append(",");
 
                     object value = kv.Value;
@@ -356,7 +367,7 @@ namespace Quarelio.Unity.SQLite
                             }
                             else
                             {
-                                sb1.Append(string.Format("{0}", value));
+                                sb1.Append(string.Format(CultureInfo.InvariantCulture, "{0}", value));
                             }
                         }
                     }
@@ -364,6 +375,7 @@ namespace Quarelio.Unity.SQLite
                     first = false;
                 }
 
+                selects++;
                 sb.Append(sb1.ToString());
             }
 
@@ -447,7 +459,7 @@ namespace Quarelio.Unity.SQLite
                 return false;
             }
 
-            string column = null;
+            string column = _uniqueKey;
             object checkValue = null;
 
             // The key must equal _uniqueKey exactly, with case-sensitive matching. MultiInsert
@@ -463,7 +475,7 @@ namespace Quarelio.Unity.SQLite
             }
 
 
-            string where = string.Format(SetFormat, column, checkValue);
+            string where = string.Format(CultureInfo.InvariantCulture, SetFormat, column, checkValue ?? "null");
 
             // 체크하려는 키값이 문자타입일때는 작은 따옴표로 감싸서
             // 쿼리문 생성해준다. (예 : id = 'asdasdas')
@@ -724,7 +736,7 @@ namespace Quarelio.Unity.SQLite
                 else
                 {
                     // 값이 존재하면 입력
-                    _value.Append( ((keyValuePair.Value != null) ? keyValuePair.Value : "null") );
+                    _value.Append( ((keyValuePair.Value != null) ? Convert.ToString(keyValuePair.Value, CultureInfo.InvariantCulture) : "null") );
                 }
 
                 idx++;
@@ -777,7 +789,7 @@ namespace Quarelio.Unity.SQLite
                 else
                 {
                     // string 타입이 아니면
-                    _str.Append(_connectValues[idx] ?? "null");
+                    _str.Append(Convert.ToString(_connectValues[idx] ?? "null", CultureInfo.InvariantCulture));
                 }
             }
         }
@@ -813,7 +825,7 @@ namespace Quarelio.Unity.SQLite
                 }
                 else
                 {
-                    value += keyValuePair.Value?.ToString() ?? "null";
+                    value += keyValuePair.Value != null ? Convert.ToString(keyValuePair.Value, CultureInfo.InvariantCulture) : "null";
                 }
 
                 _set.Append(string.Format(SetFormat, keyValuePair.Key, value));
