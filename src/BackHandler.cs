@@ -111,11 +111,13 @@ namespace Quarelio.Unity
                         backable.Execute();
                     }
                 }
-                catch
+                catch (System.Exception e)
                 {
-                    // Also reached when a callback itself throws; each retry has already removed
-                    // one listener, so the recursion ends once the stack is empty.
-                    ProcessBackButton();
+                    // A destroyed listener passes the press on; each retry has already removed
+                    // one listener, so the recursion ends once the stack is empty. An error from a
+                    // callback is logged and ends the press.
+                    if (backable == null) ProcessBackButton();
+                    else Debug.LogException(e);
                 }
             }
             // Back to exit app.

@@ -42,6 +42,7 @@ namespace Quarelio.Unity
             var backable = obj.GetComponent<Backable>();
             if (backable != null)
             {
+                backable.isAuto = false;
                 backable.StopListening();
                 if (isRemoveComponent)
                     Destroy(backable);

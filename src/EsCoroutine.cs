@@ -46,18 +46,19 @@ namespace Quarelio.Unity
             while (true)
             {
                 // While paused the inner routine does not advance, and its last yielded value is
-                // yielded again each frame.
-                if (!IsPause) coroutine.MoveNext();
+                // yielded again each frame. The routine ends with the inner one.
+                if (!IsPause && !coroutine.MoveNext()) break;
                 var yielded = coroutine.Current;
                 // Only the exact EsWaitBreak type ends the routine; subclasses are yielded like
                 // any other value.
                 if (IsBreak || yielded != null && yielded.GetType() == typeof(EsWaitBreak))
                 {
-                    yield break;
+                    break;
                 }
 
                 yield return yielded;
             }
+            _enumerators.Remove(coroutine);
         }
     }
 }

@@ -51,8 +51,8 @@ namespace Quarelio.Unity
 
         public override bool IsDone()
         {
-            // Waiting ends as soon as the predicate returns true.
-            return _predicate();
+            // Waiting lasts while the predicate returns true.
+            return !_predicate();
         }
     }
 

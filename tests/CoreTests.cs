@@ -101,6 +101,10 @@ namespace Tests
             EngineLoop.Tick();
             EngineLoop.Tick();
             Assert.Single(broken);
+
+            var log = new List<string>();
+            runner.StartIE(Wait(runner.Routine(Count(new List<int>(), 2)), log));
+            Assert.True(EngineLoop.RunUntil(() => log.Count == 1, 10));
         }
 
         private static IEnumerator Wait(IEnumerator wait, List<string> log)
@@ -116,7 +120,7 @@ namespace Tests
             bool flag = false;
             var runner = ModuleHandler.Coroutine;
             runner.StartIE(Wait(new EsWaitUntil(() => flag), log));
-            runner.StartIE(Wait(new EsWaitWhile(() => flag), log));
+            runner.StartIE(Wait(new EsWaitWhile(() => !flag), log));
             runner.StartIE(Wait(new EsWaitSeconds(0.2f), log));
             runner.StartIE(Wait(new EsWaitSecondsRealtime(0.2f), log));
             EngineLoop.Tick();

@@ -202,6 +202,7 @@ namespace Tests
             th.QueueOnMainThread(() => log.Add("A"), 0.35f);
             th.QueueOnMainThread(() => log.Add("B"), 0.15f);
             th.QueueOnMainThread(() => log.Add("C"), -1f);
+            th.QueueOnMainThread(() => throw new InvalidOperationException("queued"));
             th.QueueOnMainThread(() => { log.Add("D"); th.QueueOnMainThread(() => log.Add("E")); });
             var seen = new List<string>();
             for (int i = 0; i < 4; i++) { EngineLoop.Tick(0.1f); seen.Add(string.Concat(log)); }

@@ -171,6 +171,11 @@ namespace Tests
                 EngineLoop.Tick();
                 Assert.Null(b.GetComponent<Backable>());
                 Assert.Equal(new[] { "c", "a" }, runs);
+                Backable.Subscribe(a, () => runs.Add("a"));
+                Backable.Unsubscribe(a);
+                a.SetActive(false);
+                a.SetActive(true);
+                Assert.Null(BackHandler.Instance.GetCurrentBackable);
             }
             finally
             {
@@ -224,8 +229,9 @@ namespace Tests
                 backable.StartListening();
                 if (!throws) Destroy(b);
                 Press();
-                Assert.Equal(throws ? new[] { "b", "a" } : new[] { "a" }, runs);
-                Assert.Null(BackHandler.Instance.GetCurrentBackable);
+                // A failing callback ends the press; a destroyed listener passes it on.
+                Assert.Equal(throws ? new[] { "b" } : new[] { "a" }, runs);
+                Assert.Same(throws ? a.GetComponent<Backable>() : null, BackHandler.Instance.GetCurrentBackable);
             }
             finally
             {

@@ -261,8 +261,9 @@ namespace Tests
             try
             {
                 bool? bytesOk = null, textOk = null, missingOk = null;
+                int main = Environment.CurrentManagedThreadId;
                 Utilities.WriteByteToFileAync(dir + "/a.bin", Png, ok => bytesOk = ok);
-                Utilities.WriteTextToFileAsync(dir + "/a.txt", "hi", ok => textOk = ok);
+                Utilities.WriteTextToFileAsync(dir + "/a.txt", "hi", ok => textOk = ok && Environment.CurrentManagedThreadId == main);
                 Utilities.WriteByteToFileAync(dir + "/no/b.bin", Png, ok => missingOk = ok);
                 Run(() => bytesOk != null && textOk != null && missingOk != null);
                 Assert.Equal(new bool?[] { true, true, false }, new[] { bytesOk, textOk, missingOk });

@@ -72,11 +72,12 @@ namespace Quarelio.Unity.Utils
         }
 
         /// <summary>
-        /// Checks at once on regaining focus instead of waiting for the next poll.
+        /// Checks at once on regaining focus instead of waiting for the next poll, once the
+        /// baseline has been taken.
         /// </summary>
         void OnApplicationFocus(bool hasFocus)
         {
-            if (hasFocus)
+            if (hasFocus && resolution != Vector2.zero)
             {
                 PerformCheck();
             }

@@ -26,7 +26,8 @@ namespace Quarelio.Unity.Utils
 
         IEnumerator FPS()
         {
-            while (true)
+            // Ends once the component is destroyed.
+            while (this != null)
             {
                 int lastFrameCount = Time.frameCount;
                 // Real time is used so Time.timeScale does not distort the rate.

@@ -27,6 +27,10 @@ namespace Quarelio.Unity.Utils {
 		static bool isSupportThread = true;
 		static bool _isDestroyed = false;
 
+		// Time.time may be read on the main thread only; other threads use the last frame's time.
+		static Thread _mainThread;
+		static float _frameTime;
+
 		static Loom _current;
 		public static Loom Current {
 			get {
@@ -37,6 +41,8 @@ namespace Quarelio.Unity.Utils {
 
 		void Awake () {
 			_current = this;
+			_mainThread = Thread.CurrentThread;
+			_frameTime = Time.time;
 			initialized = true;
 			this.gameObject.isStatic = true;
 			this.gameObject.hideFlags = HideFlags.HideAndDontSave;
@@ -93,7 +99,7 @@ namespace Quarelio.Unity.Utils {
 			// next update.
 			if (time != 0) {
 				lock (Current._delayed) {
-					Current._delayed.Add(new DelayedQueueItem { time = Time.time + time, action = action });
+					Current._delayed.Add(new DelayedQueueItem { time = (Thread.CurrentThread == _mainThread ? Time.time : _frameTime) + time, action = action });
 				}
 			} else {
 				lock (Current._actions) {
@@ -136,21 +142,23 @@ namespace Quarelio.Unity.Utils {
 		}
 
 		void _RunAsync (Action a) {
-			// Blocks the caller, checking every 10 ms, while MAX_THREADS actions are running.
-			while (numThreads >= MAX_THREADS) {
+			// Blocks the caller, checking every 10 ms, while MAX_THREADS actions are running. The
+			// slot is taken first and given back when over the cap, so callers cannot overrun it.
+			while (Interlocked.Increment (ref numThreads) > MAX_THREADS) {
+				Interlocked.Decrement (ref numThreads);
 				Thread.Sleep(MAX_THREAD_SLEEP);
 			}
-			Interlocked.Increment (ref numThreads);
 			ThreadPool.QueueUserWorkItem (RunAction, a);
 		}
 
 		/// <summary>
-		/// Exceptions from the action are swallowed, and the counter is always decremented.
+		/// Exceptions from the action are logged, and the counter is always decremented.
 		/// </summary>
 		private static void RunAction (object action) {
 			try {
 				((Action)action) ();
-			} catch {
+			} catch (Exception e) {
+				Debug.LogException(e);
 			} finally {
 				Interlocked.Decrement (ref numThreads);
 			}
@@ -167,14 +175,16 @@ namespace Quarelio.Unity.Utils {
 
 		void OnUpdate() {
 			// Snapshot under the lock, then run outside it. Other threads can keep queueing, and
-			// anything queued during the run waits for the next frame.
+			// anything queued during the run waits for the next frame. An action that throws is
+			// logged and the others still run.
+			_frameTime = Time.time;
 			lock (_actions) {
 				_currentActions.Clear();
 				_currentActions.AddRange(_actions);
 				_actions.Clear();
 			}
 			foreach(var a in _currentActions) {
-				a ();
+				try { a (); } catch (Exception e) { Debug.LogException(e); }
 			}
 			// Due items are removed under the lock, then run outside it.
 			lock (_delayed) {
@@ -184,7 +194,7 @@ namespace Quarelio.Unity.Utils {
 					_delayed.Remove (item);
 			}
 			foreach(var delayed in _currentDelayed) {
-				delayed.action();
+				try { delayed.action(); } catch (Exception e) { Debug.LogException(e); }
 			}
 		}
 
@@ -197,7 +207,7 @@ namespace Quarelio.Unity.Utils {
 		/// Runs a coroutine on the UnityMainThread, ensuring that the coroutine will run on Unity's main thread.
 		/// </summary>
 		public static void RunCoroutine( System.Collections.IEnumerator method ) {
-			MainThreadDispatcher.StartCoroutine( _current._RunIEnumerator(method) );
+			MainThreadDispatcher.StartCoroutine( _RunIEnumerator(method) );
 		}
 
 		/// <summary>
@@ -206,7 +216,7 @@ namespace Quarelio.Unity.Utils {
 		/// is. This method exists to allow us to step one past the initial iteration done by the Unity Coroutine Scheduler,
 		/// and thereby run any user-defined coroutine.
 		/// </summary>
-		private IEnumerator _RunIEnumerator( IEnumerator method ) {
+		private static IEnumerator _RunIEnumerator( IEnumerator method ) {
 			// Steps the given enumerator and yields each value it produces.
 			while( method.MoveNext() ) {
 				yield return method.Current;

@@ -111,11 +111,11 @@ namespace Quarelio.Unity.Utils
                         System.IO.File.WriteAllText(filePath, content);
                         if (!isNeedBackup) SetNoBackupFlag(filePath);
                     }
-                    callback?.Invoke(true);
+                    ModuleHandler.Thread.QueueOnMainThread(() => callback?.Invoke(true));
                 }
                 catch
                 {
-                    callback?.Invoke(false);
+                    ModuleHandler.Thread.QueueOnMainThread(() => callback?.Invoke(false));
                 }
             });
         }
