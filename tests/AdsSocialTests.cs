@@ -201,14 +201,13 @@ namespace Tests
         }
 
         [Fact]
-        public void WithoutReadinessCheck_LoadStateDecides()
+        public void WithoutReadinessCheck_NeverAvailable()
         {
             var net = new StandInAdNetwork(AdsFormat.OfferWall);
             var request = net.GetAdRequest(AdsFormat.OfferWall);
             request.Initialize("u", () => { }, null);
-            Assert.False(net.IsAdsAvaiable(AdsFormat.OfferWall));
             request.OnLoadedEvent("u");
-            Assert.True(net.IsAdsAvaiable(AdsFormat.OfferWall));
+            Assert.False(net.IsAdsAvaiable(AdsFormat.OfferWall));
         }
 
         [Fact]

@@ -131,6 +131,8 @@ namespace Tests
             var views = new List<BaseView>();
             try
             {
+                // Destroyed with its scene, never hidden: it still stands in the manager's list.
+                Object.DestroyImmediate(EsSceneManager.GetOrCreateView<HighView>().gameObject);
                 foreach (int order in new[] { a, b, c })
                     views.Add(order == 1 ? EsSceneManager.GetOrCreateView<LowView>()
                         : order == 5 ? (BaseView)EsSceneManager.GetOrCreateView<MidView>() : EsSceneManager.GetOrCreateView<HighView>());

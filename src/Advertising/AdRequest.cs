@@ -98,8 +98,8 @@ namespace Quarelio.Unity.Advertising
         {
             // A TimeWaitBetweenAds of zero or less turns the cool-down off. Otherwise the
             // remaining wait must have counted down to zero before the ad counts as available.
-            // Without a readiness check from the provider, the request's own load state decides.
-            return IsInitialized.Value == true && (TimeWaitBetweenAds <= 0 || currentTimeWaitBetweenAds <= 0) && (AdsIsReady == null ? IsAvaiable.Value : AdsIsReady());
+            // Without a readiness check from the provider, the ad never counts as available.
+            return IsInitialized.Value == true && (TimeWaitBetweenAds <= 0 || currentTimeWaitBetweenAds <= 0) && AdsIsReady != null && AdsIsReady();
         }
 
         /// <summary>

@@ -86,8 +86,11 @@ namespace Quarelio.Unity.CacheImage
             else
             {
                 // An empty cache file leads to a fresh download that is not stored again, so it
-                // cannot loop through the disk.
-                DownloadImage(url, false, callback, isCacheInScene);
+                // cannot loop through the disk. The download starts on the main thread.
+                ModuleHandler.Thread.QueueOnMainThread(delegate
+                {
+                    DownloadImage(url, false, callback, isCacheInScene);
+                });
             }
         }
 

@@ -121,11 +121,11 @@ namespace Quarelio.Unity.MVC
 				/// </summary>
 				private void Sort(BaseView window)
 				{
-						var nearOrder = listViewInstance.Where(p => p.renderOrder > window.renderOrder).OrderBy(p => p.renderOrder).Take(1).Select(p => (int?)p.renderOrder).FirstOrDefault();
+						var nearOrder = WindowsAvailable.Where(p => p.renderOrder > window.renderOrder).OrderBy(p => p.renderOrder).Take(1).Select(p => (int?)p.renderOrder).FirstOrDefault();
 						int indexNearest = 0;
 						if (nearOrder != null)
 						{
-								indexNearest = listViewInstance.Where(p => p.renderOrder == nearOrder).Select(p => p == null ? 0 : p.transform.GetSiblingIndex()).Min();
+								indexNearest = WindowsAvailable.Where(p => p.renderOrder == nearOrder).Select(p => p == null ? 0 : p.transform.GetSiblingIndex()).Min();
 								window.transform.SetSiblingIndex(indexNearest);
 						}
 						else
