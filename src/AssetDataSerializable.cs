@@ -75,10 +75,10 @@ namespace Quarelio.Unity
                                 }
                                 else
                                 {
-                                    // Any other value is kept as its ToString text, e.g. 42
-                                    // becomes "42" and true becomes "True", which the Convert
-                                    // calls in GetData read back.
-                                    data = value.ToString();
+                                    // Any other value is kept as its invariant-culture text, e.g.
+                                    // 42 becomes "42", 1.5 "1.5" and true "True", which the
+                                    // Convert calls in GetData read back on any device.
+                                    data = System.Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
                                 }
                             }
                         }
@@ -198,7 +198,7 @@ namespace Quarelio.Unity
 
                     try
                     {
-                        return System.Convert.ToDecimal(data);
+                        return System.Convert.ToDecimal(data, System.Globalization.CultureInfo.InvariantCulture);
                     }
                     catch
                     {
@@ -209,7 +209,7 @@ namespace Quarelio.Unity
 
                     try
                     {
-                        return System.Convert.ToSingle(data);
+                        return System.Convert.ToSingle(data, System.Globalization.CultureInfo.InvariantCulture);
                     }
                     catch
                     {
@@ -220,7 +220,7 @@ namespace Quarelio.Unity
 
                     try
                     {
-                        return System.Convert.ToDouble(data);
+                        return System.Convert.ToDouble(data, System.Globalization.CultureInfo.InvariantCulture);
                     }
                     catch
                     {

@@ -197,6 +197,7 @@ namespace Tests
             yield return new object[] { AssetDataType.Byte, "300", null, (byte)0 };
             yield return new object[] { AssetDataType.Boolean, "yes", null, false };
             yield return new object[] { AssetDataType.Float, "1.2.3", null, 0f };
+            yield return new object[] { AssetDataType.Double, "1.5", null, 1.5 };
             yield return new object[] { AssetDataType.UInt64, "-1", null, 0UL };
             yield return new object[] { AssetDataType.Sprite, "", texture, null };
             yield return new object[] { AssetDataType.Texture, "", texture, texture };
@@ -209,7 +210,12 @@ namespace Tests
         {
             var app = QuarelioApplication.Instance;
             var cell = new AssetDataSerializable { data = data, dataObject = obj };
-            object value = cell.GetData(type);
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            // Read on a device whose locale writes 1.5 as "1,5".
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            object value;
+            try { value = cell.GetData(type); }
+            finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
             Assert.Equal(expected, value);
             if (expected != null)
                 Assert.IsType(expected.GetType(), value);
