@@ -129,7 +129,7 @@ namespace Tests
             var ad = go.AddComponent<AutoDestroy>();
             ad.SetData(phase, phase == AutoDestroy.Phase.Manual ? 9f : 0.5f);
             go.SetActive(true);
-            if (phase == AutoDestroy.Phase.OnDisable) ad.enabled = false;
+            if (phase == AutoDestroy.Phase.OnDisable) go.SetActive(false);
             if (phase == AutoDestroy.Phase.Manual) ad.TriggerTme(0.5f);
             Ticks(4);
             Assert.True(go != null);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Quarelio.Threading.Tasks;
 
 namespace Quarelio.Unity.Utils
 {
@@ -63,9 +62,12 @@ namespace Quarelio.Unity.Utils
             TriggerTme(delayTime);
         }
 
+        /// <summary>
+        /// The engine's timed destroy, which also runs while the object is inactive.
+        /// </summary>
         public void TriggerTme(float time)
         {
-            this.ActionWaitTime(time, DestroyMeNow, false);
+            Destroy(gameObject, time);
         }
 
         public void DestroyMeNow()
