@@ -76,27 +76,20 @@ namespace Quarelio.Unity.Advertising
                     {
                         if (AppSetting.IsDebugMode)
                             Log.Info($"Debug [{ads.GetType().Name}] Waiting Banner Init...");
-                        // Each wait adds a subscription that removes itself on the first change and
-                        // then reruns the whole call once.
-                        Action<bool> onInitialized = null;
-                        onInitialized = value =>
+                        // Each wait reruns the whole call once, on the first change.
+                        request.IsInitialized.SubscribeOnceOnChange(value =>
                         {
-                            request.IsInitialized.UnsubscribeOnChange(onInitialized);
                             ShowBanner(isShowOrHide, onLoaded, onClicked, param, type, isWaitUtilAvaiable);
-                        };
-                        request.IsInitialized.SubscribeOnChange(onInitialized);
+                        });
                     }
                     else if (!request.IsAvaiable.Value)
                     {
                         if (AppSetting.IsDebugMode)
                             Log.Info($"Debug [{ads.GetType().Name}] Waiting Banner Loading...");
-                        Action<bool> onAvaiable = null;
-                        onAvaiable = value =>
+                        request.IsAvaiable.SubscribeOnceOnChange(value =>
                         {
-                            request.IsAvaiable.UnsubscribeOnChange(onAvaiable);
                             ShowBanner(isShowOrHide, onLoaded, onClicked, param, type, isWaitUtilAvaiable);
-                        };
-                        request.IsAvaiable.SubscribeOnChange(onAvaiable);
+                        });
                     }
                     else
                     {

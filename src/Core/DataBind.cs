@@ -30,9 +30,18 @@ namespace Quarelio.Unity
             _onChange += onChange;
         }
 
-        public void UnsubscribeOnChange(Action<T> onChange)
+        /// <summary>
+        /// The handler hears the next change only, then is removed.
+        /// </summary>
+        public void SubscribeOnceOnChange(Action<T> onChange)
         {
-            _onChange -= onChange;
+            Action<T> once = null;
+            once = value =>
+            {
+                _onChange -= once;
+                onChange(value);
+            };
+            _onChange += once;
         }
     }
 }
