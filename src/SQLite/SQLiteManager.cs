@@ -25,23 +25,23 @@ namespace Quarelio.Unity.SQLite
         private static readonly string TableCheckFormat = "select count(*) from {0} where type='table' and name='{1}'";
 
         // 삽입 Query문
-        private static readonly string InsertFormat1 = "insert into {0} values({1})";
+        private static readonly string InsertValuesFormat = "insert into {0} values({1})";
         /// <summary>
         /// This format has an explicit column list and is used by the ContentValues Insert.
-        /// InsertFormat1 relies on the table's column order instead.
+        /// InsertValuesFormat relies on the table's column order instead.
         /// </summary>
-        private static readonly string InsertFormat2 = "insert into {0}({1}) values({2})";
+        private static readonly string InsertColumnsFormat = "insert into {0}({1}) values({2})";
 
         // 선택 Query문
-        private static readonly string SelectFormat1 = "select {0} from {1}";
-        private static readonly string SelectFormat2 = "select {0} from {1} where {2}";
+        private static readonly string SelectFormat = "select {0} from {1}";
+        private static readonly string SelectWhereFormat = "select {0} from {1} where {2}";
 
         // 갱신 Query문
-        private static readonly string UpdateFormat1 = "update {0} set {1} where {2}";
+        private static readonly string UpdateFormat = "update {0} set {1} where {2}";
 
         // 삭제 Query문
-        private static readonly string DeleteFormat1 = "delete from {0}";
-        private static readonly string DeleteFormat2 = "delete from {0} where {1}";
+        private static readonly string DeleteFormat = "delete from {0}";
+        private static readonly string DeleteWhereFormat = "delete from {0} where {1}";
 
         // 조건 Query문
         private static readonly string TextFormat = "'{0}'";
@@ -284,44 +284,44 @@ namespace Quarelio.Unity.SQLite
             ContentValues initItem = _valuesList[0];
             if (initItem == null) return;
 
-            StringBuilder sb1 = new StringBuilder();
+            StringBuilder sbRow = new StringBuilder();
             bool init = true;
             foreach (KeyValuePair<string, object> kv in initItem.Values)
             {
                 string key = kv.Key;
                 object value = kv.Value;
 
-                if (!init) sb1.Append(",");
+                if (!init) sbRow.Append(",");
 
                 // A null whose key contains _uniqueKey as a substring becomes SQL null, and every
                 // other null becomes an empty string. Strings are wrapped in double quotes, with
                 // inner double quotes doubled.
                 if (value == null && !string.IsNullOrEmpty(_uniqueKey) && key.Contains(_uniqueKey))
                 {
-                    sb1.Append(string.Format(" null as {0}", key));
+                    sbRow.Append(string.Format(" null as {0}", key));
                 }
                 else
                 {
                     if (value == null)
                     {
-                        sb1.Append(string.Format(" \"\" as {0}", key));
+                        sbRow.Append(string.Format(" \"\" as {0}", key));
                     }
                     else
                     {
                         if (value is string)
                         {
-                            sb1.Append(string.Format(" \"{0}\" as {1}", ((string)value).Replace("\"", "\"\""), key));
+                            sbRow.Append(string.Format(" \"{0}\" as {1}", ((string)value).Replace("\"", "\"\""), key));
                         }
                         else
                         {
-                            sb1.Append(string.Format(CultureInfo.InvariantCulture, " {0} as {1}", value, key));
+                            sbRow.Append(string.Format(CultureInfo.InvariantCulture, " {0} as {1}", value, key));
                         }
                     }
                 }
 
                 init = false;
             }
-            sb.Append(sb1);
+            sb.Append(sbRow);
             loopIndex++;
             // SQLite takes at most 500 selects in one compound select, so each full statement is
             // sent and the next rows begin another.
@@ -339,35 +339,35 @@ namespace Quarelio.Unity.SQLite
                     selects = 0;
                 }
 
-                sb1 = new StringBuilder();
+                sbRow = new StringBuilder();
                 bool first = true;
                 foreach (KeyValuePair<string, object> kv in item.Values)
                 {
-                    if (first) sb1.Append(selects == 0 ? " " : " union all select ");
-                    else sb1.Append(",");
+                    if (first) sbRow.Append(selects == 0 ? " " : " union all select ");
+                    else sbRow.Append(",");
 
                     object value = kv.Value;
                     // The later rows use the same null and quoting rules as the first row, without
                     // column aliases, and rely on the same key order.
                     if (value == null && !string.IsNullOrEmpty(_uniqueKey) && kv.Key.Contains(_uniqueKey))
                     {
-                        sb1.Append("null");
+                        sbRow.Append("null");
                     }
                     else
                     {
                         if (value == null)
                         {
-                            sb1.Append("\"\"");
+                            sbRow.Append("\"\"");
                         }
                         else
                         {
                             if (value is string)
                             {
-                                sb1.Append(string.Format("\"{0}\"", ((string)value).Replace("\"", "\"\"")));
+                                sbRow.Append(string.Format("\"{0}\"", ((string)value).Replace("\"", "\"\"")));
                             }
                             else
                             {
-                                sb1.Append(string.Format(CultureInfo.InvariantCulture, "{0}", value));
+                                sbRow.Append(string.Format(CultureInfo.InvariantCulture, "{0}", value));
                             }
                         }
                     }
@@ -376,7 +376,7 @@ namespace Quarelio.Unity.SQLite
                 }
 
                 selects++;
-                sb.Append(sb1.ToString());
+                sb.Append(sbRow.ToString());
             }
 
             SqliteDatabase db = LoadDB(_dbName);
@@ -410,7 +410,7 @@ namespace Quarelio.Unity.SQLite
 
             SetColumnAndValue(_values, ref sbColumn, ref sbValue);
 
-            string query = string.Format(InsertFormat2, _tableName, sbColumn, sbValue);
+            string query = string.Format(InsertColumnsFormat, _tableName, sbColumn, sbValue);
             
             Insert(db, query);
         }
@@ -433,7 +433,7 @@ namespace Quarelio.Unity.SQLite
 
             SetConnectValue(_values, ref sb);
 
-            string query = string.Format(InsertFormat1, _tableName, sb.ToString());
+            string query = string.Format(InsertValuesFormat, _tableName, sb.ToString());
             
             Insert(db, query);
         }
@@ -538,7 +538,7 @@ namespace Quarelio.Unity.SQLite
                 // 갱신할 Query에 대한 구문 생성( id번호에 해당하는 부분 가져옴 )
                 string where = string.Format(SetFormat, "id", keyValuePair.Key);
 
-                query = string.Format(UpdateFormat1, _tableName, set.ToString(), where);
+                query = string.Format(UpdateFormat, _tableName, set.ToString(), where);
 
                 isSuccess = Update(db, query);
                 if (isSuccess == false)
@@ -568,7 +568,7 @@ namespace Quarelio.Unity.SQLite
             SetValue(_values, ref set);
 
             // _where is inserted as given, so the caller must quote and escape any values in it.
-            string query = string.Format(UpdateFormat1, _tableName, set.ToString(), _where);
+            string query = string.Format(UpdateFormat, _tableName, set.ToString(), _where);
 
             return Update(db, query);
         }
@@ -614,11 +614,11 @@ namespace Quarelio.Unity.SQLite
             // With no condition, every row of the table is deleted.
             if (_where != null)
             {
-                query = string.Format(DeleteFormat2, _tableName, _where);
+                query = string.Format(DeleteWhereFormat, _tableName, _where);
             }
             else
             {
-                query = string.Format(DeleteFormat1, _tableName);
+                query = string.Format(DeleteFormat, _tableName);
             }
 
             Delete(db, query);
@@ -663,11 +663,11 @@ namespace Quarelio.Unity.SQLite
 
             if (_where != null)
             {
-                query = string.Format(SelectFormat2, sb.ToString(), _tableName, _where);
+                query = string.Format(SelectWhereFormat, sb.ToString(), _tableName, _where);
             }
             else
             {
-                query = string.Format(SelectFormat1, sb.ToString(), _tableName);
+                query = string.Format(SelectFormat, sb.ToString(), _tableName);
             }
 
             return Select(db, query);
@@ -854,7 +854,7 @@ namespace Quarelio.Unity.SQLite
                 {
                     // Each row is read as a column-name to value dictionary and then mapped to T
                     // with ToObject. Rows keep the order the select returns them in.
-                    ContentValues _newValues = new ContentValues((Dictionary<string, object>)dataRow, false);
+                    ContentValues _newValues = new ContentValues(dataRow, false);
                     _retData.Add(_newValues.ToObject<T>());
                 }
             }
@@ -877,7 +877,7 @@ namespace Quarelio.Unity.SQLite
             {
                 foreach (DataRow dataRow in selectTable.Rows)
                 {
-                    ContentValues _newValues = new ContentValues((Dictionary<string, object>)dataRow, false);
+                    ContentValues _newValues = new ContentValues(dataRow, false);
                     _retData.Add(_newValues);
                 }
             }
@@ -907,7 +907,7 @@ namespace Quarelio.Unity.SQLite
             {
                 foreach (DataRow dataRow in selectTable.Rows)
                 {
-                    ContentValues _newValues = new ContentValues((Dictionary<string, object>)dataRow, false);
+                    ContentValues _newValues = new ContentValues(dataRow, false);
                     _retData.Add(_newValues.ToObject<T>());
                 }
             }
@@ -936,7 +936,7 @@ namespace Quarelio.Unity.SQLite
             {
                 foreach (DataRow dataRow in selectTable.Rows)
                 {
-                    ContentValues _newValues = new ContentValues((Dictionary<string, object>)dataRow, false);
+                    ContentValues _newValues = new ContentValues(dataRow, false);
                     _retData.Add(_newValues);
                 }
             }
