@@ -42,10 +42,10 @@ namespace Quarelio.Unity
                     }
                     else
                     {
-                        var text = value as Texture;
-                        if (text != null)
+                        var texture = value as Texture;
+                        if (texture != null)
                         {
-                            dataObject = text;
+                            dataObject = texture;
                         }
                         else
                         {
@@ -246,7 +246,7 @@ namespace Quarelio.Unity
                     }
                     catch
                     {
-                        return (System.Int32)0;
+                        return 0;
                     }
 
                 case AssetDataType.Int64:

@@ -78,7 +78,7 @@ namespace Quarelio.Unity
 
 		public string[] TablesName()
 		{
-			return mTables.Select<AssetTable, string>(p => p.tableName).ToArray<string>();
+			return mTables.Select(p => p.tableName).ToArray();
 		}
 
 		public int CountTable

@@ -89,9 +89,9 @@ namespace Quarelio.Unity
         {
             get
             {
-                // Maps reachability to -1 when there is no connection, 1 for LAN, 2 for carrier
-                // data and 0 otherwise. These raw values must match ENetworkDataType.
-                return (ENetworkDataType)(Application.internetReachability == NetworkReachability.NotReachable ? -1 : Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork ? 1 : Application.internetReachability == NetworkReachability.ReachableViaCarrierDataNetwork ? 2 : 0);
+                // Maps reachability to None when there is no connection, LocalArea for LAN,
+                // MobileData for carrier data and Unknown otherwise.
+                return Application.internetReachability == NetworkReachability.NotReachable ? ENetworkDataType.None : Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork ? ENetworkDataType.LocalArea : Application.internetReachability == NetworkReachability.ReachableViaCarrierDataNetwork ? ENetworkDataType.MobileData : ENetworkDataType.Unknown;
 
             }
         }

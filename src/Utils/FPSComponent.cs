@@ -47,7 +47,7 @@ namespace Quarelio.Unity.Utils
             style.alignment = TextAnchor.UpperLeft;
             // Integer math scales the text to the screen: a height of 1080 gives size 54.
             style.fontSize = Screen.height * 4 / 80;
-            style.normal.textColor = new Color(1, 1, 1, 1);
+            style.normal.textColor = Color.white;
             GUI.Label(rect, fps, style);
         }
 

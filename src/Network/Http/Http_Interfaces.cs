@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Rect = System.Collections.Generic.IDictionary<byte, object>;
 using System.Collections.Generic;
 using System.Collections;
 using System;
