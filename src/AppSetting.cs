@@ -734,11 +734,11 @@ namespace Quarelio.Unity
             /// </summary>
             public void SetVersion(string version, string subVersion)
             {
-                var versionIndex = version.Split(".".ToCharArray());
-                if (versionIndex != null && versionIndex.Length > 0)
+                var versionParts = version.Split(".".ToCharArray());
+                if (versionParts != null && versionParts.Length > 0)
                 {
                     var index = 0;
-                    foreach (var number in versionIndex)
+                    foreach (var number in versionParts)
                     {
                         var convert = 0;
                         if (int.TryParse(number, out convert))

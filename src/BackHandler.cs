@@ -91,9 +91,9 @@ namespace Quarelio.Unity
             // Destroy Obj
             else if (destroyObjLst.Count > 0)
             {
-                var post = destroyObjLst.Count - 1;
-                Destroy(destroyObjLst[post]);
-                destroyObjLst.RemoveAt(post);
+                var last = destroyObjLst.Count - 1;
+                Destroy(destroyObjLst[last]);
+                destroyObjLst.RemoveAt(last);
             }
             // Backable
             else if (queueBack.Count > 0)

@@ -21,11 +21,11 @@ namespace Quarelio.Unity
 
         public Coroutine StartIE(IEnumerator enumerator)
         {
-            var _enumerator = Routine(enumerator);
+            var routine = Routine(enumerator);
             // Starting the same enumerator again replaces the entry, so StopIE can then stop only
             // the newer run.
-            _enumerators[enumerator] = _enumerator;
-            return StartCoroutine(_enumerator);
+            _enumerators[enumerator] = routine;
+            return StartCoroutine(routine);
         }
 
         public void StopIE(IEnumerator enumerator)

@@ -7,7 +7,7 @@ namespace Quarelio.Unity
 {
     public static partial class ModuleHandler
     {
-        #region Base Services 1
+        #region Base Services
 
         /// <summary>
         /// Single entry point for app services; these three return the shared Instance of each
@@ -30,7 +30,7 @@ namespace Quarelio.Unity
 
         #endregion
 
-        #region Base Services 2
+        #region RESTful APIs
 
         /// <summary>
         /// One instance per API type name, shared by every caller.
@@ -63,33 +63,33 @@ namespace Quarelio.Unity
         /// The services below are created lazily on first access and then kept for the whole app
         /// session.
         /// </summary>
-        private static CacheImage.CacheImageHandler __cacheImage;
+        private static CacheImage.CacheImageHandler _cacheImage;
 
         public static CacheImage.CacheImageHandler Image
         {
             get
             {
-                if (__cacheImage == null)
+                if (_cacheImage == null)
                 {
-                    __cacheImage = new CacheImage.CacheImageHandler();
+                    _cacheImage = new CacheImage.CacheImageHandler();
                 }
 
-                return __cacheImage;
+                return _cacheImage;
             }
         }
 
-        private static DeviceInfo.DeviceInfoService __deviceInfo;
+        private static DeviceInfo.DeviceInfoService _deviceInfo;
 
         public static DeviceInfo.DeviceInfoService DeviceInfo
         {
             get
             {
-                if (__deviceInfo == null)
+                if (_deviceInfo == null)
                 {
-                    __deviceInfo = new DeviceInfo.DeviceInfoService();
+                    _deviceInfo = new DeviceInfo.DeviceInfoService();
                 }
 
-                return __deviceInfo;
+                return _deviceInfo;
             }
         }
 

@@ -11,13 +11,13 @@ namespace Quarelio.Unity.DeviceInfo
             {
                 // Takes the first non-empty physical address in enumeration order, as hex digits
                 // without separators, e.g. "001122AABBCC". It is empty when no interface has one.
-                NetworkInterface[] fNetworkInterfaces = NetworkInterface.GetAllNetworkInterfaces();
+                NetworkInterface[] networkInterfaces = NetworkInterface.GetAllNetworkInterfaces();
                 string macAddress = string.Empty;
-                foreach (var fNetworkInterface in fNetworkInterfaces)
+                foreach (var networkInterface in networkInterfaces)
                 {
                     if (macAddress == string.Empty)
                     {
-                        macAddress = fNetworkInterface.GetPhysicalAddress().ToString();
+                        macAddress = networkInterface.GetPhysicalAddress().ToString();
                     }
                 }
                 return macAddress;

@@ -41,8 +41,7 @@ namespace Quarelio.Unity.Effects
 						// A null object skips the effect entirely.
 						if (@object != null)
 						{
-								var z = type;
-								switch (z)
+								switch (type)
 								{
 										case EffectType.Move:
 												@object.AddOrGetComponent<EffectMove>().Set(this).Push();

@@ -106,9 +106,9 @@ namespace Quarelio.Unity.MVC
 						if (view == null) return;
 						// The listed entry is matched by viewId. Only destroyed views leave the
 						// list; deactivated ones stay for reuse.
-						var _r = WindowsAvailable.FirstOrDefault(p => p.viewId == view.viewId);
-						var r = view.DoHideAndRemove();
-						if (r) listViewInstance.Remove(_r);
+						var listedView = WindowsAvailable.FirstOrDefault(p => p.viewId == view.viewId);
+						var isRemoved = view.DoHideAndRemove();
+						if (isRemoved) listViewInstance.Remove(listedView);
 				}
 
 

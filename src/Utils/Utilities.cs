@@ -64,11 +64,11 @@ namespace Quarelio.Unity.Utils
         /// </summary>
         public static float ClampAngle(float angle, float min, float max)
         {
-            const int constant = 360;
-            if (angle < -constant)
-                angle += constant;
-            if (angle > constant)
-                angle -= constant;
+            const int fullTurn = 360;
+            if (angle < -fullTurn)
+                angle += fullTurn;
+            if (angle > fullTurn)
+                angle -= fullTurn;
             return Mathf.Clamp(angle, min, max);
         }
 
