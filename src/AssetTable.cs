@@ -166,10 +166,10 @@ namespace Quarelio.Unity
 
 		public bool UpdateRowWithColumn (string columnName, uint id, object data)
 		{
-			AssetDataSerializable hasData = realDatas.Find(p => p.rowId == id && p.columnName == columnName);
-			if (hasData != null)
+			AssetDataSerializable cell = realDatas.Find(p => p.rowId == id && p.columnName == columnName);
+			if (cell != null)
 			{
-				hasData.SetData(data);
+				cell.SetData(data);
 				return true;
 			}
 			else
@@ -180,13 +180,13 @@ namespace Quarelio.Unity
 				if (rowIndex == -1)
 					return false;
 
-				hasData = new AssetDataSerializable
+				cell = new AssetDataSerializable
 				{
 					rowId = id,
 					columnName = columnName
 				};
-				hasData.SetData(data);
-				realDatas.Insert(rowIndex + 1, hasData);
+				cell.SetData(data);
+				realDatas.Insert(rowIndex + 1, cell);
 				return true;
 			}
 		}
